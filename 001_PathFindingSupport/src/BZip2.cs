@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using ICSharpCode.SharpZipLib.BZip2;
 
 /// <summary>
 /// An example class to demonstrate compression and decompression of BZip2 streams.

@@ -108,7 +108,7 @@ public class BalanceEngine : MonoBehaviour {
 		string licenseKey = GameConfig.instance.GetPrefAsString("LK", "");
 		String URL = balanceEngineSubmitUrl.Replace("@GAMEID@",VersionCheck.instance.gameId.ToString())
 			.Replace("@VERSION@", Properties.instance.Get("Version"))
-			.Replace("@PLATFORM@", MachineCapabilities.CurrentOS != OperatingSystem.Windows ? "macos" : "windows")
+			.Replace("@PLATFORM@", MachineCapabilities.CurrentOS != OS.Windows ? "macos" : "windows")
 			.Replace("@PT@", GameConfig.instance.GetPrefAsString("PT", "0"))
 			.Replace("@GL@", "" + gameLength)
 			.Replace("@LK@", licenseKey)

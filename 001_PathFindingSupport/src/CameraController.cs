@@ -68,7 +68,7 @@ public class CameraController : MonoBehaviour {
 		target = t;
 	}
 
-	public void SetCameraTarget(Transform t, bool snapTo, bool mUseZero)
+	public void SetCameraTarget(Transform t, bool snapTo = false, bool mUseZero = false)
 	{		
 		if (t == target || spinning > 0) return;
 

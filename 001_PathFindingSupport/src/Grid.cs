@@ -121,7 +121,7 @@ public class Grid {
 		}
 	}
 
-	public Dictionary<Node, List<Node>> GetRequiredRoutes(bool explicitRoutesOnly) {
+	public Dictionary<Node, List<Node>> GetRequiredRoutes(bool explicitRoutesOnly = true) {
 		return (!explicitRoutesOnly) ? requiredRoutes : explicitlyRequiredRoutes;
 	}
 
@@ -247,7 +247,7 @@ public class Grid {
 		}
 	}
 	
-	public Node GetNodeForPos(Vector3 pos, bool strict) {
+	public Node GetNodeForPos(Vector3 pos, bool strict = false) {
 		Node n = GetNode(GetIndexForPos(pos, strict));
 		return n;
 	}

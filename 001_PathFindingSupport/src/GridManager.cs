@@ -110,8 +110,8 @@ public class GridManager : MonoBehaviour {
 					Material mat = pp.terrainSet[args[1]];
 					DynamicMixMapGenerator dmmg = (DynamicMixMapGenerator) gameObject.GetComponent(typeof(DynamicMixMapGenerator));
 					dmmg.enabled = true;
-					dmmg.tileX = Properties.instance.Get<int>(args[1] + ".TileX", 1);
-					dmmg.tileY = Properties.instance.Get<int>(args[1] + ".TileY", 1);
+					dmmg.tileX = Properties.instance.Get(args[1] + ".TileX", 1);
+					dmmg.tileY = Properties.instance.Get(args[1] + ".TileY", 1);
 					if (WaterManager.instance) {
 						WaterManager.instance.SetWaterType(Properties.instance.Get<WaterType>(args[1] + ".WaterType", WaterType.Day));
 					}

@@ -38,7 +38,7 @@ public class InventoryItem : AttributedBehaviour, Target {
 				return(false);
 			}
 
-			if ((properties[Property.IsFlag] && e.HasFlag()) || e == owner) {
+			if (((bool)properties[Property.IsFlag] && e.HasFlag()) || e == owner) {
 				return(false);
 			}
 

@@ -87,7 +87,7 @@ public class MiscMenuGUI : MenuGUI {
               ModalDialogGUI.Show(GetMsg("FYI"), GetMsg("FYISite"), 350, 200);
             }
           }
-        } else if ( MachineCapabilities.CurrentOS == OS.PC ) {
+        } else if ( MachineCapabilities.CurrentOS == OS.Windows ) {
           if ( GUILayout.Button("Download for Windows Now!")) {
             BroadcastMessage("OnGameEvent", new GameEvent(gameObject, "OnClick"), SendMessageOptions.DontRequireReceiver);
             Application.OpenURL(windowsURL);

@@ -11,7 +11,7 @@ using System.Collections.Generic;  // support for using lists and hashmaps, sets
 [System.Serializable]
 public class MovementDef {
 	public MovementState state; // the state that this object represents
-	public MovementState followupAnimation = MovementState.UNDEFINED;
+	public MovementState followupAnimation = MovementState.Undefined;
 	public string animationName;  // for the first clip, use this name
 	public float scaleFactor;   // use this multiplied by the rate to adjust the animation speed
 	public WrapMode wrapMode;
@@ -25,7 +25,7 @@ public class MovementStateController : MonoBehaviour
 
 	private MovementState currentAnimation;
 	private float currentRate;
-	private MovementState followupAnimation = MovementState.UNDEFINED;
+	private MovementState followupAnimation = MovementState.Undefined;
 	private Dictionary<MovementState, MovementDef> movementMap;
 	private PauseCallback pc = null;
 
@@ -79,7 +79,7 @@ public class MovementStateController : MonoBehaviour
 
 	public void OnGameEvent(GameEvent evt)
 	{
-		if (evt.newMovementState == MovementState.UNDEFINED) {
+		if (evt.newMovementState == MovementState.Undefined) {
 			return;
 		}
 
@@ -95,7 +95,7 @@ public class MovementStateController : MonoBehaviour
 			currentRate = evt.movementRate;
 			followupAnimation = def.followupAnimation;
 			
-			// followupAnimation defaults to UNDEFINED, so nothing is queued unless a def names a
+			// followupAnimation defaults to Undefined, so nothing is queued unless a def names a
 			// mapped follow-up. When one is queued, the component-wide wrapMode ends as the
 			// follow-up's.
 			if (movementMap.ContainsKey(followupAnimation)) {

@@ -7,7 +7,7 @@ public class ObjectFollower : SimplePathFollower {
 	protected Target currentTarget;
 
 	public override bool SlowAtTarget() {
-		return(currentTarget is InventoryItem && ((InventoryItem) currentTarget).properties[Property.IsFlag]);
+		return(currentTarget is InventoryItem && (bool)((InventoryItem) currentTarget).properties[Property.IsFlag]);
 	}
 
 	/// <summary>

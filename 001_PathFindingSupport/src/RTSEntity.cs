@@ -473,7 +473,7 @@ public abstract class RTSEntity : AttributedBehaviour, Caster {
     #endregion
 
     #region Combat functions
-    public void InflictDamage(Damage dmgType, float damageAmount, bool isContinuous) {
+    public void InflictDamage(Damage dmgType, float damageAmount, bool isContinuous = true) {
         float resist = 1.0f;
         switch (dmgType) {
         case Damage.Physical:

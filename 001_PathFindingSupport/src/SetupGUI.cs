@@ -52,13 +52,13 @@ public class SetupGUI : GUIBehavior {
 		}
 		
 		bool oldBool = GameConfig.instance.GetPref("g",false);
-		GameConfig.instance.SetPref("g",MachineCapabilities.Bloom == Capability.Full);
+		GameConfig.instance.SetPref("g",MachineCapabilities.Bloom == Capability.Allowed);
 		if(oldBool != GameConfig.instance.GetPref("g",false)) {
 			changedSettingCount++;
 		}
 	
 		oldBool = GameConfig.instance.GetPref("l",false);
-		GameConfig.instance.SetPref("l",MachineCapabilities.OptionalLights == Capability.Full);
+		GameConfig.instance.SetPref("l",MachineCapabilities.OptionalLights == Capability.Allowed);
 		if(oldBool != GameConfig.instance.GetPref("l",false)) {
 			changedSettingCount++;
 		}

@@ -192,14 +192,14 @@ public class SimplePathFollower : Navigator {
 			moveRate = newMoveRate;
 			// Turn rate is the square root of move rate, so e.g. speed 16 turns at 4.
 			turnRate = Mathf.Sqrt(newTurnRate);
-			MovementState newState = (!unit.HasFlag()) ? MovementState.Idle : MovementState.IdleBearingFlag;
+			MovementState newState = (!unit.HasFlag()) ? MovementState.Idle : MovementState.Idle_Carrying;
 			float stateRate = moveRate;
 			// At 5 or more the unit runs, above 0.01 walks, otherwise idles with animation rate 1
 			// instead of 0.
 			if (stateRate >= 5f) {
-				newState = (!unit.HasFlag()) ? MovementState.Run : MovementState.RunBearingFlag;
+				newState = (!unit.HasFlag()) ? MovementState.Run : MovementState.Run_Carrying;
 			} else if (stateRate > 0.01f) {
-				newState = (!unit.HasFlag()) ? MovementState.Walk : MovementState.WalkBearingFlag;
+				newState = (!unit.HasFlag()) ? MovementState.Walk : MovementState.Walk_Carrying;
 			} else {
 				stateRate = 1f;
 			}

@@ -58,9 +58,9 @@ public class SoundFactory : MonoBehaviour
     public void Initialize()
     {
         // The "pm" and "ps" preferences default to on when they have not been stored.
-        playMusic = GameConfig.instance.GetPref<bool>("pm", true);
+        playMusic = GameConfig.instance.GetPref("pm", true);
         GameConfig.instance.AddPrefCallback("pm", GetMusicDelegate());
-        playSfx = GameConfig.instance.GetPref<bool>("ps", true);
+        playSfx = GameConfig.instance.GetPref("ps", true);
         GameConfig.instance.AddPrefCallback("ps", GetSFXDelegate());
 
         // Initialize all of the audio sources.

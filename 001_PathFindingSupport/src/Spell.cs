@@ -390,7 +390,7 @@ public class Spell : AttributedBehaviour {
         // Derived versions should handle any cleanup:  e.g., de-toggling game state changes at the end of ongoing.
 
         // Perform no action if the spell is inactive.
-        if ( spellState == SpellState.None ) return;
+        if ( spellState == SpellState.NA ) return;
 
         // Test whether or not all is going according to plan.
         if ( !IsTargetStillValid( targetEntity ) ) State = SpellState.Fizzle;

@@ -121,7 +121,7 @@ public class VersionCheck : MonoBehaviour
 	{
 		string calcUrl = url;
 		calcUrl = calcUrl.Replace("@QUALITY@", ((int)QualitySettings.currentLevel).ToString());
-		calcUrl = calcUrl.Replace("@PLATFORM@", MachineCapabilities.CurrentOS != OperatingSystem.Windows ? "macos" : "windows");
+		calcUrl = calcUrl.Replace("@PLATFORM@", MachineCapabilities.CurrentOS != OS.Windows ? "macos" : "windows");
 		calcUrl = calcUrl.Replace("@RESOLUTION@", MachineCapabilities.ResolutionDetails);
 		calcUrl = calcUrl.Replace("@ENV@", MachineCapabilities.isWebPlayer ? "web" : "standalone");
 		calcUrl = calcUrl.Replace("@CARDDATA@", MachineCapabilities.CardDetails);
@@ -200,7 +200,7 @@ public class VersionCheck : MonoBehaviour
 		string url = licenseCheckUrl;
 		url = url.Replace("@GAMEID@", gameId.ToString());
 		url = url.Replace("@VERSION@", Properties.instance.Get("Version"));
-		url = url.Replace("@PLATFORM@", MachineCapabilities.CurrentOS != OperatingSystem.Windows ? "macos" : "windows");
+		url = url.Replace("@PLATFORM@", MachineCapabilities.CurrentOS != OS.Windows ? "macos" : "windows");
 		url = url.Replace("@PT@", GameConfig.instance.GetPrefAsString("PT", "0"));
 		url = url.Replace("@LK@", email);
 		url = url.Replace("@GIID@", GameConfig.instance.GetPrefAsString("GIID", "0"));

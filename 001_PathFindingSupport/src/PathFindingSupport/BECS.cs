@@ -182,6 +182,7 @@ public enum AttributeEvent {
     Initialized, //!< Attribute is initialized to the base value for the corresponding field
     ModifierAdded, //!< New modifier has been added to the list of this Attribute's modifiers and recalculation is imminent
     ModifierRemoved, //!< A modifier has been removed from the list of this Attribute's modifiers and recalculating is imminent
+    Boosted, //!< The value has been changed by a modifier, so values kept against it (current health) are capped to it
 }
 
 /**
@@ -509,67 +510,4 @@ public enum Environment {
     /// </summary>
     Standalone,
     Embedded
-}
-
-/**
- * PathFinding system components
- */
-namespace PathFindingSupport {
-    /**
-     * \brief Specialized open list to speed things up 
-     * Stands for intermediate search node list used in various
-     * path-finding algorithms such as A* and Lexicographic BFS
-     * Pretty much a specialized prioritized queue that allows 
-     * some additional accesses (contains, clear up)
-     */
-    internal interface OpenList {
-
-        /**
-         * \brief Clears the collection of all elements
-         */
-        void Clear ();
-
-        /**
-         * \brief Ordered element addition
-         */
-        void Add (PathNodeHeuristics pnh);
-
-        /**
-         * \brief In-place update - synchronizes the ph.F from the argument with the element in the list
-         */
-        void Update (PathNodeHeuristics pnh);
-
-        /**
-         * \brief Element removal
-         */
-        void Remove (PathNodeHeuristics pnh);
-
-        /**
-         * \brief Current count
-         */
-        int Count {get;}
-
-        /**
-         * \brief First element
-         */
-        PathNodeHeuristics First {get;}
-    }
-    
-    /**
-     * \brief Path cache interface used for maintaining materialized path segments for reuse.
-     * This interface represents a very simple mechanism for inserting, retrieving and updating path 
-     * segements in the main cache
-     */
-    internal interface PathCache {
-
-        /**
-         * \brief Used for maintenance
-         */
-        void Clear ();
-
-        /**
-         * \brief Basic indexing operator for the PathCache
-         */
-        NavPath this [int x, int y] {get;set;}
-    }
 }
