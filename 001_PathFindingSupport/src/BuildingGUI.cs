@@ -291,6 +291,28 @@ public partial class BuildingGUI : GUIBehavior {
             SetBuilding(-1, false);
     }
 
+    /// <summary>
+    /// Makes menu item index the building shown, or none with -1. A building chosen for placing
+    /// (showCancelButton, set by a click or its shortcut) drives the placement cursor; a hovered
+    /// one (false) is only previewed, and the cursor is put away.
+    /// </summary>
+    public void SetBuilding(int index, bool showCancelButton) {
+        chosenBuildingType = index;
+        showBuildingCancelButton = showCancelButton;
+        if (index >= 0) {
+            building = buildingMenuItems[index].building;
+        } else {
+            building = null;
+        }
+
+        placementCursor.SetBuilding(building);
+        if (building != null && showCancelButton) {
+            placementCursor.Activate();
+        } else {
+            placementCursor.Deactivate();
+        }
+    }
+
     public void CancelBuilding() {
         SetBuilding(-1, false);
     }

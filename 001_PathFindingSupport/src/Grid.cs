@@ -29,6 +29,49 @@ public class Grid {
 
 	private List<Node> spawnPoints;
 
+	/// <summary>
+	/// size is the world size of the whole grid. The grid is centred on the world origin, where the
+	/// GridManager object stands scaled to the same size, so with 10x8 nodes of 5 units min is
+	/// (-25,-0.5,-20) and max (25,0.5,20); a node's centre lies at height 0. North is +y (+z in the
+	/// world), East is +x.
+	/// </summary>
+	public Grid(int xSize, int ySize, Vector3 size) {
+		this.xSize = xSize;
+		this.ySize = ySize;
+		totalNodes = xSize * ySize;
+		currentPaint = 0;
+
+		max = size * 0.5f;
+		min = max * -1.0f;
+		nodeSize = new Vector3(size.x / xSize, size.y, size.z / ySize);
+
+		nodesWithActors = new List<Node>();
+		targets = new List<Node>();
+		requiredRoutes = new Dictionary<Node, List<Node>>();
+		explicitlyRequiredRoutes = new Dictionary<Node, List<Node>>();
+		callbacks = new List<GridCallback>();
+		visited = new List<Node>();
+		spawnPoints = new List<Node>();
+
+		grid = new Node[totalNodes];
+		for (int x = 0; x < xSize; ++x) {
+			for (int y = 0; y < ySize; ++y) {
+				Vector3 nodeMin = min + new Vector3(x * nodeSize.x, 0, y * nodeSize.z);
+				grid[GetIndex(x, y)] = new Node(this, x, y, nodeMin, nodeMin + nodeSize);
+			}
+		}
+		// Off the grid GetNode gives null, so edge nodes get no neighbour there.
+		for (int x = 0; x < xSize; ++x) {
+			for (int y = 0; y < ySize; ++y) {
+				Node n = GetNode(x, y);
+				n.Add(Node.Direction.South, GetNode(x, y-1));
+				n.Add(Node.Direction.North, GetNode(x, y+1));
+				n.Add(Node.Direction.East, GetNode(x+1, y));
+				n.Add(Node.Direction.West, GetNode(x-1, y));
+			}
+		}
+	}
+
 	public int GetXSize() {
 		return xSize;
 	}

@@ -218,6 +218,41 @@ namespace PathFindingSupport {
 		private Vector3			mMin;
 		private Vector3			mMax;
 		
+		/// <summary>
+		/// One PathNode per grid node, with the same index, coordinates and bounds, linked to its
+		/// four neighbours (North is +y, as in the Grid).
+		/// </summary>
+		public PathNodeGrid(Grid grid) {
+			mWidth				= grid.GetXSize();
+			mHeight				= grid.GetYSize();
+			mTotalNodes			= grid.GetNumNodes();
+			mNodeSize			= grid.GetCellSize();
+			mNodes				= new PathNode[mTotalNodes];
+			
+			for (int x = 0; x < mWidth; ++x) {
+				for (int y = 0; y < mHeight; ++y) {
+					Node	n		= grid.GetNode(x, y);
+					int		idx		= GetIndex(x, y);
+					mNodes[idx]		= new PathNode(n, idx, x, y, n.GetMin(), n.GetMax());
+				}
+			}
+			
+			// The grid's bounds are those of its first and last node.
+			mMin				= mNodes[0].Min;
+			mMax				= mNodes[mTotalNodes - 1].Max;
+			
+			// Off the grid the indexer gives null, so edge nodes get no neighbour there.
+			for (int x = 0; x < mWidth; ++x) {
+				for (int y = 0; y < mHeight; ++y) {
+					PathNode	pn	= this[x, y];
+					pn.SetNeighbour(PathNode.Directions.North, this[x, y + 1]);
+					pn.SetNeighbour(PathNode.Directions.East, this[x + 1, y]);
+					pn.SetNeighbour(PathNode.Directions.South, this[x, y - 1]);
+					pn.SetNeighbour(PathNode.Directions.West, this[x - 1, y]);
+				}
+			}
+		}
+		
 		// Methods
 		private int GetIndex(int x, int y) {
 			// A coordinate out of range gives -1, and the indexer turns that into null.

@@ -1,0 +1,81 @@
+// Stand-in for the Unity engine: WWW (a real HTTP GET in the background; yield it in a coroutine until isDone); not Unity's code.
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+    public class WWW
+    {
+        // One shared client: HttpClient.DefaultProxy honours HTTP_PROXY, so a local server can stand in for the game's servers.
+        private static readonly HttpClient s_Client = new HttpClient { Timeout = System.TimeSpan.FromSeconds(10) };
+
+        private volatile bool m_Done;
+        private readonly Task m_Task;
+        private string m_Text = "", m_Error;
+        private byte[] m_Bytes = new byte[0];
+
+        public string url { get; private set; }
+        /// <summary>The request runs in the background from construction; asking for the result waits for it (at most the timeout),
+        /// so frames, which run as fast as they can here, see a download finish by the next frame, deterministically.</summary>
+        public bool isDone { get { Wait(); return m_Done; } }
+        public float progress { get { return isDone ? 1f : 0f; } }
+        /// <summary>The body as UTF-8 text.</summary>
+        public string text { get { Wait(); return m_Text; } }
+        public string data { get { return text; } }
+        public byte[] bytes { get { Wait(); return m_Bytes; } }
+        /// <summary>Null on success; the message on a failed connection, or e.g. "404 Not Found" on a non-2xx status.</summary>
+        public string error { get { Wait(); return m_Error; } }
+
+        public WWW(string url)
+        {
+            this.url = url;
+            m_Task = Task.Run(() => Fetch(url));
+        }
+
+        private void Wait()
+        {
+            if (!m_Done) m_Task.Wait(s_Client.Timeout + System.TimeSpan.FromSeconds(1));
+        }
+
+        private async Task Fetch(string address)
+        {
+            try
+            {
+                System.Uri uri = new System.Uri(address);
+                if (uri.IsFile) m_Bytes = System.IO.File.ReadAllBytes(uri.LocalPath);
+                else
+                {
+                    using (HttpResponseMessage response = await s_Client.GetAsync(uri).ConfigureAwait(false))
+                    {
+                        m_Bytes = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
+                        if (!response.IsSuccessStatusCode) m_Error = (int)response.StatusCode + " " + response.ReasonPhrase;
+                    }
+                }
+                m_Text = Encoding.UTF8.GetString(m_Bytes);
+            }
+            catch (System.Exception e)
+            {
+                m_Error = e is TaskCanceledException ? "Request timeout" : e.Message;
+            }
+            finally { m_Done = true; }
+        }
+
+        /// <summary>As Unity: UTF-8, letters and digits kept, space as '+', everything else as %xx.</summary>
+        public static string EscapeURL(string s) { return EscapeURL(s, Encoding.UTF8); }
+        public static string EscapeURL(string s, Encoding e)
+        {
+            if (s == null) return null;
+            StringBuilder sb = new StringBuilder();
+            foreach (byte b in e.GetBytes(s))
+            {
+                if ((b >= 'a' && b <= 'z') || (b >= 'A' && b <= 'Z') || (b >= '0' && b <= '9')) sb.Append((char)b);
+                else if (b == ' ') sb.Append('+');
+                else sb.Append('%').Append(b.ToString("x2"));
+            }
+            return sb.ToString();
+        }
+
+        public override string ToString() { return "WWW " + url; }
+    }
+}
