@@ -64,6 +64,9 @@ namespace UnityEngine
             if (type == EventType.MouseUp) s_HotText = null;
         }
 
+        /// <summary>True when a behaviour drawn in the last frame is gone since (a level load or destroy at the end of that frame).</summary>
+        internal static bool Stale { get { return s_Drawn.Any(b => b == null || !b.enabled || !b.gameObject.active); } }
+
         private static int Depth(MonoBehaviour b) { int d; return s_Depths.TryGetValue(b, out d) ? d : 0; }
 
         private static void Pass(Event ev, List<MonoBehaviour> order)

@@ -30,6 +30,9 @@ namespace UnityEngine
 
         private static void Frame() { if (!Engine.HasQuit) Engine.Frame(); }
 
+        /// <summary>After input: one more frame when the screen drawn is already gone (e.g. a level was loaded), so `show` shows the new one.</summary>
+        private static void Settle() { if (GUI.Stale) Frame(); }
+
         private static bool Numbers(string arg, int count, out float[] values)
         {
             string[] parts = arg.Split(new[] { ' ', ',' }, System.StringSplitOptions.RemoveEmptyEntries);
@@ -72,16 +75,19 @@ namespace UnityEngine
                     GUI.s_ClickText = null;
                     Input.QueueMouse(false);
                     Frame();
+                    Settle();
                     break;
                 case "type":
                     GUI.s_PendingText = arg;
                     Input.QueueKeys(new string[0], arg);
                     Frame();
+                    Settle();
                     break;
                 case "key":
                     if (arg == "") { output.WriteLine("usage: key NAME"); return; }
                     Input.QueueKeys(arg.Split('+'), "");
                     Frame();
+                    Settle();
                     break;
                 case "mouse":
                     if (!Numbers(arg, 2, out v)) { output.WriteLine("usage: mouse X Y"); return; }
@@ -100,6 +106,7 @@ namespace UnityEngine
                     Frame();
                     Input.QueueMouse(false);
                     Frame();
+                    Settle();
                     break;
                 case "objects":
                     foreach (GameObject go in Engine.LiveObjects())

@@ -49,7 +49,8 @@ namespace UnityEngine
                     using (HttpResponseMessage response = await s_Client.GetAsync(uri).ConfigureAwait(false))
                     {
                         m_Bytes = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-                        if (!response.IsSuccessStatusCode) m_Error = (int)response.StatusCode + " " + response.ReasonPhrase;
+                        if (!response.IsSuccessStatusCode)
+                            m_Error = (int)response.StatusCode + " " + (string.IsNullOrEmpty(response.ReasonPhrase) ? response.StatusCode.ToString() : response.ReasonPhrase);
                     }
                 }
                 m_Text = Encoding.UTF8.GetString(m_Bytes);
