@@ -38,6 +38,7 @@ public class MiscMenuGUI : MenuGUI {
     } else {
       if ( !VersionCheck.instance.IsProperlyLicensed() || debugFakeUnregistered ) {
         newheight += defaultheight; // Buy.
+        newheight += defaultheight; // Register.
       }
       newheight += defaultheight; // Update. (I want to say 'always assume we have updates enabled', but who knows?)
     }
@@ -127,6 +128,10 @@ public class MiscMenuGUI : MenuGUI {
           }
         }
         Util.GUIPopColor();
+        if ( GUILayout.Button("Register") ) {
+          BroadcastMessage("OnGameEvent", new GameEvent(gameObject, "OnClick"), SendMessageOptions.DontRequireReceiver);
+          registerGui.gameObject.SetActiveRecursively(true);
+        }
       }
       // Update button appears only when a newest version is known and differs from the running
       // one.

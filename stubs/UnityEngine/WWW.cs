@@ -7,8 +7,7 @@ namespace UnityEngine
 {
     public class WWW
     {
-        // One shared client: HttpClient.DefaultProxy honours HTTP_PROXY, so a local server can stand in for the game's servers.
-        private static readonly HttpClient s_Client = new HttpClient { Timeout = System.TimeSpan.FromSeconds(10) };
+        private static readonly System.TimeSpan s_Timeout = System.TimeSpan.FromSeconds(10);
 
         private volatile bool m_Done;
         private readonly Task m_Task;
@@ -35,7 +34,7 @@ namespace UnityEngine
 
         private void Wait()
         {
-            if (!m_Done) m_Task.Wait(s_Client.Timeout + System.TimeSpan.FromSeconds(1));
+            if (!m_Done) m_Task.Wait(s_Timeout + System.TimeSpan.FromSeconds(1));
         }
 
         private async Task Fetch(string address)
@@ -46,7 +45,10 @@ namespace UnityEngine
                 if (uri.IsFile) m_Bytes = System.IO.File.ReadAllBytes(uri.LocalPath);
                 else
                 {
-                    using (HttpResponseMessage response = await s_Client.GetAsync(uri).ConfigureAwait(false))
+                    // A client per request, through HttpClient.DefaultProxy as it is now (HTTP_PROXY unless set
+                    // otherwise), so a local server can stand in for the game's servers.
+                    using (HttpClient client = new HttpClient(new HttpClientHandler { Proxy = HttpClient.DefaultProxy, UseProxy = true }) { Timeout = s_Timeout })
+                    using (HttpResponseMessage response = await client.GetAsync(uri).ConfigureAwait(false))
                     {
                         m_Bytes = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
                         if (!response.IsSuccessStatusCode)
