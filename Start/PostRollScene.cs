@@ -1,11 +1,16 @@
 using UnityEngine;
 
 /// <summary>
-/// "Post Roll": the screen shown when an unlicensed copy quits.
+/// "Post Roll": the screen an unlicensed copy shows when the player quits, with the trial time
+/// left read through the version check.
 /// </summary>
 public static class PostRollScene {
 	public static void Build() {
+		Properties properties = Kit.Add<Properties>(Kit.Make("Properties"));
+		properties.baseProperties = Kit.Text("Properties.txt");
+		Kit.Add<VersionCheck>(Kit.Make("VersionCheck"));
 		PostRoll postRoll = Kit.Add<PostRoll>(Kit.Make("PostRoll"));
+		postRoll.skin = Kit.Skin("Post Roll Skin");
 		postRoll.postRollTexture = Kit.Blank("post roll");
 	}
 }
