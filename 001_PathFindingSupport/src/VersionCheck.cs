@@ -94,12 +94,13 @@ public class VersionCheck : MonoBehaviour
 	{
 		Debug.Log("Checking for balance update...");
 		string url = PerformSubstitutions(balanceUpdateUrl);
+		string sentGiid = GameConfig.instance.GetPrefAsString("GIID", "0");
 		WWW w = new WWW(url);
 		yield return w;
 		if (w.error == null)
 		{
 			string[] pieces = w.data.Split(' ');
-			string cs1 = CodingHelper.Md5Sum(GameConfig.instance.GetPrefAsString("GIID", "0") + "|" + pieces[1] + "|" + "GetPrefAsString");
+			string cs1 = CodingHelper.Md5Sum(sentGiid + "|" + pieces[1] + "|" + "GetPrefAsString");
 			if (cs1 == pieces[0])
 			{
 				string[] p2 = pieces[1].Split('|');
