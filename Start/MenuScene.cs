@@ -33,7 +33,7 @@ public static class MenuScene {
 		TitleGUI title = Kit.Panel<TitleGUI>(main, VerticalAlignment.Top, HorizontalAlignment.Center, 500, 150);
 		title.imageToShow = Kit.Blank("title");
 		MiscMenuGUI misc = Kit.Panel<MiscMenuGUI>(main, VerticalAlignment.Center, HorizontalAlignment.Right, 250, 300);
-		NewGameGUI newGame = Kit.Panel<NewGameGUI>(main, VerticalAlignment.Center, HorizontalAlignment.Left, 400, 450);
+		NewGameGUI newGame = Kit.Panel<NewGameGUI>(main, VerticalAlignment.Center, HorizontalAlignment.Left, 400, 420);
 		newGame.skin = skin;
 		newGame.gameModes = new GameModeDefinition[] { GameMode() };
 		MotdGUI motd = Kit.Panel<MotdGUI>(main, VerticalAlignment.Bottom, HorizontalAlignment.Center, 400, 160);

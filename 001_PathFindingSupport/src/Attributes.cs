@@ -10,6 +10,7 @@ public class Attributes
 {
 	protected Dictionary<Attr, AttributeInstance>			instances;
 	protected Dictionary<Attr, List<AttributeCallback>>		callbacks;
+	protected bool											isInitialized;
 
 	public Attributes(Attr[] neededAttributes) {
 		instances			= new Dictionary<Attr, AttributeInstance>();
@@ -39,17 +40,23 @@ public class Attributes
 		return instances.ContainsKey(a);
 	}
 
-	// Sets the base value; the modifiers are applied on top of it. Callbacks get Initialized, not
-	// Boosted, so values kept against it (current health) are not capped.
+	// Sets the base value; the modifiers are applied on top of it. Callbacks get Initialized; once
+	// the entity has started (Init), a changed value is also Boosted, so values kept against it
+	// (current health) are capped to it, e.g. a wave's startingHealth set after Spawner starts a unit.
 	public void Initialize(Attr a, float value) {
 		if(instances.ContainsKey(a)) {
+			float before					= instances[a].value;
 			instances[a].unmodifiedValue	= value;
+			if(isInitialized && instances[a].value != before) {
+				this.DoCallback(a, AttributeEvent.Boosted);
+			}
 		}
 	}
 
 	// Called once the entity has registered its callbacks (RTSEntity.Start): every callback is told
 	// the value it now stands at. Values and modifiers are not changed.
 	public void Init() {
+		isInitialized	= true;
 		foreach(Attr a in instances.Keys) {
 			this.DoCallback(a, AttributeEvent.Initialized);
 		}

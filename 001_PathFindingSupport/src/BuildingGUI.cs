@@ -293,16 +293,25 @@ public partial class BuildingGUI : GUIBehavior {
 
     /// <summary>
     /// Makes menu item index the building shown, or none with -1. A building chosen for placing
-    /// (showCancelButton, set by a click or its shortcut) drives the placement cursor; a hovered
-    /// one (false) is only previewed, and the cursor is put away.
+    /// (showCancelButton, set by a click or its shortcut) drives the placement cursor with a new
+    /// copy of its upgrade chain owned by the player, so the menu's building stays a template and
+    /// each placement (followed by ResetBuilding) gets its own; a hovered one (false) is only
+    /// previewed, and the cursor is put away.
     /// </summary>
+    private RTSBuilding placing;
+
     public void SetBuilding(int index, bool showCancelButton) {
         chosenBuildingType = index;
         showBuildingCancelButton = showCancelButton;
-        if (index >= 0) {
-            building = buildingMenuItems[index].building;
-        } else {
-            building = null;
+        // A copy that was never placed is not needed any more.
+        for (GameObject g = placing != null && !placing.gameObject.active ? placing.gameObject : null; g != null;
+             g = ((RTSBuilding) g.GetComponent(typeof(RTSBuilding))).upgrade) {
+            Destroy(g);
+        }
+        placing = null;
+        building = index >= 0 ? buildingMenuItems[index].building : null;
+        if (building != null && showCancelButton) {
+            building = placing = RTSBuilding.InstantiateFromTemplate(building, Player.instance.gameObject);
         }
 
         placementCursor.SetBuilding(building);

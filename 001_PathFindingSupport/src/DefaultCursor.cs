@@ -11,6 +11,9 @@ public class DefaultCursor : RTSCursor {
 	public override void Deactivate() {
 		isActive = false;
 	}
+	public override void OnStart() {
+		SetDefaultCursor(this);
+	}
 
 	void LateUpdate() {
 		if (!isActive) return;

@@ -40,6 +40,7 @@ namespace UnityEngine
             GameObject go = new GameObject(src.name);
             go.m_Active = src.m_Active;
             go.tag = src.tag;
+            go.layer = src.layer;
             go.hideFlags = src.hideFlags;
             map[src] = go;
             Transform t = go.transform, st = src.transform;

@@ -56,8 +56,10 @@ namespace UnityEngine
 
         static void LoadNow(int index)
         {
-            foreach (GameObject go in s_Objects.ToArray())
-                if (!go.m_Destroyed && !go.transform.root.gameObject.m_Kept) DestroyNow(go);
+            List<GameObject> unloaded = new List<GameObject>();
+            foreach (GameObject go in s_Objects)
+                if (!go.m_Destroyed && !go.transform.root.gameObject.m_Kept) unloaded.Add(go);
+            DestroyAll(unloaded);
             s_LoadedLevel = index;
             BeginDefer();
             try { s_Scenes[index].Value(); }
@@ -141,7 +143,7 @@ namespace UnityEngine
                 MonoBehaviour mb = c as MonoBehaviour;
                 if (mb != null && !mb.m_Destroyed && mb.m_Awake) Call(mb, "OnApplicationQuit");
             }
-            foreach (GameObject go in s_Objects.ToArray()) DestroyNow(go);
+            DestroyAll(new List<GameObject>(s_Objects));
             s_Objects.Clear();
             s_Components.Clear();
             s_Scenes.Clear();
@@ -163,12 +165,21 @@ namespace UnityEngine
             GUI.Reset();
         }
 
+        /// <summary>Every object of the scene that is not destroyed (prefabs are assets, not in the scene).</summary>
         public static List<GameObject> LiveObjects()
         {
             List<GameObject> live = new List<GameObject>();
             foreach (GameObject go in s_Objects)
-                if (!go.m_Destroyed) live.Add(go);
+                if (!go.m_Destroyed && !go.m_Prefab) live.Add(go);
             return live;
+        }
+
+        /// <summary>Not Unity's: makes an object and its children a prefab, an asset rather than a part of the
+        /// scene. It gets no messages and is not found, and its copies come out as it is (active, if it is).</summary>
+        public static void Prefab(GameObject go)
+        {
+            go.m_Prefab = true;
+            foreach (Transform child in go.transform.Children()) Prefab(child.gameObject);
         }
 
         public static List<MonoBehaviour> Behaviours(string message)
@@ -191,12 +202,12 @@ namespace UnityEngine
                 yield break;
             }
             foreach (Component c in s_Components.ToArray())
-                if (!c.m_Destroyed && c.gameObject.m_Active && type.IsInstanceOfType(c)) yield return c;
+                if (!c.m_Destroyed && c.gameObject.m_Active && !c.gameObject.m_Prefab && type.IsInstanceOfType(c)) yield return c;
         }
 
         static bool IsLive(MonoBehaviour mb)
         {
-            return !mb.m_Destroyed && mb.m_Awake && mb.m_Enabled && mb.gameObject.m_Active && !mb.gameObject.m_Destroyed;
+            return !mb.m_Destroyed && mb.m_Awake && mb.m_Enabled && mb.gameObject.m_Active && !mb.gameObject.m_Destroyed && !mb.gameObject.m_Prefab;
         }
 
         internal static void Register(GameObject go)
@@ -210,7 +221,7 @@ namespace UnityEngine
             MonoBehaviour mb = c as MonoBehaviour;
             if (mb == null) return;
             if (s_Defer > 0) s_Pending.Add(mb);
-            else if (c.gameObject.m_Active) Awaken(mb);
+            else if (c.gameObject.m_Active && !c.gameObject.m_Prefab) Awaken(mb);
         }
 
         internal static void BeginDefer()
@@ -224,7 +235,7 @@ namespace UnityEngine
             MonoBehaviour[] pending = s_Pending.ToArray();
             s_Pending.Clear();
             foreach (MonoBehaviour mb in pending)
-                if (!mb.m_Destroyed && mb.gameObject.m_Active) Awaken(mb);
+                if (!mb.m_Destroyed && mb.gameObject.m_Active && !mb.gameObject.m_Prefab) Awaken(mb);
         }
 
         static void Awaken(MonoBehaviour mb)
@@ -241,6 +252,7 @@ namespace UnityEngine
 
         internal static void ActiveChanged(GameObject go)
         {
+            if (go.m_Prefab) return;
             foreach (Component c in go.m_Components.ToArray())
             {
                 MonoBehaviour mb = c as MonoBehaviour;
@@ -271,7 +283,7 @@ namespace UnityEngine
 
         internal static void EnabledChanged(MonoBehaviour mb)
         {
-            if (!mb.m_Awake || mb.m_Destroyed || !mb.gameObject.m_Active) return;
+            if (!mb.m_Awake || mb.m_Destroyed || !mb.gameObject.m_Active || mb.gameObject.m_Prefab) return;
             if (mb.m_Enabled && !mb.m_Live)
             {
                 mb.m_Live = true;
@@ -461,12 +473,7 @@ namespace UnityEngine
             GameObject go = obj as GameObject;
             if (go != null)
             {
-                foreach (Transform child in go.transform.Children()) DestroyNow(child.gameObject);
-                foreach (Component c in go.m_Components.ToArray()) DestroyComponent(c);
-                go.m_Destroyed = true;
-                Transform t = go.transform;
-                if (t.m_Parent != null) t.m_Parent.m_Children.Remove(t);
-                s_Objects.Remove(go);
+                DestroyAll(new List<GameObject> { go });
                 return;
             }
             Component comp = obj as Component;
@@ -477,28 +484,60 @@ namespace UnityEngine
                     Debug.LogError("Can't destroy Transform component of '" + comp.name + "'.");
                     return;
                 }
-                DestroyComponent(comp);
+                Retire(new List<Component> { comp });
                 comp.gameObject.m_Components.Remove(comp);
                 return;
             }
             obj.m_Destroyed = true;
         }
 
-        static void DestroyComponent(Component c)
+        /// <summary>Destroys the objects and their children together: every OnDisable, then every OnDestroy
+        /// (so a component still sees its siblings there), then they are gone.</summary>
+        static void DestroyAll(List<GameObject> roots)
         {
-            MonoBehaviour mb = c as MonoBehaviour;
-            if (mb != null && !mb.m_Destroyed)
+            List<GameObject> all = new List<GameObject>();
+            foreach (GameObject root in roots) Collect(root, all);
+            List<Component> components = new List<Component>();
+            foreach (GameObject go in all) components.AddRange(go.m_Components);
+            Retire(components);
+            foreach (GameObject go in all)
             {
-                if (mb.m_Live)
+                go.m_Destroyed = true;
+                Transform t = go.transform;
+                if (t.m_Parent != null && !t.m_Parent.m_Destroyed) t.m_Parent.m_Children.Remove(t);
+            }
+            s_Objects.RemoveAll(delegate(GameObject go) { return go.m_Destroyed; });
+        }
+
+        static void Collect(GameObject go, List<GameObject> all)
+        {
+            if (go.m_Destroyed || all.Contains(go)) return;
+            all.Add(go);
+            foreach (Transform child in go.transform.Children()) Collect(child.gameObject, all);
+        }
+
+        static void Retire(List<Component> components)
+        {
+            foreach (Component c in components)
+            {
+                MonoBehaviour mb = c as MonoBehaviour;
+                if (mb != null && !mb.m_Destroyed && mb.m_Live)
                 {
                     mb.m_Live = false;
                     Call(mb, "OnDisable");
                 }
-                if (mb.m_Awake) Call(mb, "OnDestroy");
-                StopCoroutines(mb);
             }
-            c.m_Destroyed = true;
-            s_Components.Remove(c);
+            foreach (Component c in components)
+            {
+                MonoBehaviour mb = c as MonoBehaviour;
+                if (mb != null && !mb.m_Destroyed && mb.m_Awake)
+                {
+                    Call(mb, "OnDestroy");
+                    StopCoroutines(mb);
+                }
+            }
+            foreach (Component c in components) c.m_Destroyed = true;
+            s_Components.RemoveAll(delegate(Component c) { return c.m_Destroyed; });
         }
     }
 }

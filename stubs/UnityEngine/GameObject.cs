@@ -9,6 +9,7 @@ namespace UnityEngine
         internal readonly List<Component> m_Components = new List<Component>();
         internal bool m_Active = true;
         internal bool m_Kept;
+        internal bool m_Prefab;
         string m_Tag = "Untagged";
 
         public GameObject() : this("New Game Object") { }
@@ -24,6 +25,7 @@ namespace UnityEngine
         public GameObject gameObject { get { return this; } }
 
         public string tag { get { return m_Tag; } set { m_Tag = value; } }
+        public int layer { get; set; }
 
         public bool active
         {

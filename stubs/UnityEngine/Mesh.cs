@@ -12,6 +12,19 @@ namespace UnityEngine
 
         public void Optimize() { }
 
+        internal Mesh Copy()
+        {
+            Mesh m = new Mesh();
+            m.name = name;
+            m.vertices = (Vector3[])vertices.Clone();
+            m.normals = (Vector3[])normals.Clone();
+            m.colors = (Color[])colors.Clone();
+            m.tangents = (Vector4[])tangents.Clone();
+            m.uv = (Vector2[])uv.Clone();
+            m.triangles = (int[])triangles.Clone();
+            return m;
+        }
+
         public void RecalculateNormals()
         {
             Vector3[] n = new Vector3[vertices.Length];
@@ -30,7 +43,20 @@ namespace UnityEngine
 
     public class MeshFilter : Component
     {
+        [System.NonSerialized] bool m_Instanced;
+
         public Mesh sharedMesh { get; set; }
-        public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
+
+        /// <summary>This filter's own copy of its mesh, made on first use as Unity does.</summary>
+        public Mesh mesh
+        {
+            get
+            {
+                if (!m_Instanced && sharedMesh != null) sharedMesh = sharedMesh.Copy();
+                m_Instanced = true;
+                return sharedMesh;
+            }
+            set { sharedMesh = value; m_Instanced = true; }
+        }
     }
 }

@@ -165,8 +165,10 @@ namespace UnityEngine
             return true;
         }
 
-        // The stand-in's GameObject has no layer: every object is on layer 0 (Default).
-        private static bool InMask(GameObject go, int layerMask) { return (layerMask & 1) != 0; }
+        public const int IgnoreRaycastLayer = 1 << 2;
+        public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
+
+        private static bool InMask(GameObject go, int layerMask) { return (layerMask & (1 << go.layer)) != 0; }
 
         /// <summary>Every collider the ray hits within distance (triggers too, as in Unity 3), nearest first.</summary>
         public static RaycastHit[] RaycastAll(Ray ray, float distance, int layerMask)
@@ -183,8 +185,8 @@ namespace UnityEngine
             hits.Sort((x, y) => x.distance.CompareTo(y.distance));
             return hits.ToArray();
         }
-        public static RaycastHit[] RaycastAll(Ray ray, float distance) { return RaycastAll(ray, distance, -1); }
-        public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray, float.PositiveInfinity, -1); }
+        public static RaycastHit[] RaycastAll(Ray ray, float distance) { return RaycastAll(ray, distance, DefaultRaycastLayers); }
+        public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray, float.PositiveInfinity, DefaultRaycastLayers); }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
         {
@@ -192,13 +194,13 @@ namespace UnityEngine
             hitInfo = hits.Length > 0 ? hits[0] : default(RaycastHit);
             return hits.Length > 0;
         }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray, out hitInfo, distance, -1); }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, float.PositiveInfinity, -1); }
-        public static bool Raycast(Ray ray, float distance) { RaycastHit h; return Raycast(ray, out h, distance, -1); }
-        public static bool Raycast(Ray ray) { RaycastHit h; return Raycast(ray, out h, float.PositiveInfinity, -1); }
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { return Raycast(ray, out hitInfo, distance, DefaultRaycastLayers); }
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers); }
+        public static bool Raycast(Ray ray, float distance) { RaycastHit h; return Raycast(ray, out h, distance, DefaultRaycastLayers); }
+        public static bool Raycast(Ray ray) { RaycastHit h; return Raycast(ray, out h, float.PositiveInfinity, DefaultRaycastLayers); }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance)
         {
-            return Raycast(new Ray(origin, direction), out hitInfo, distance, -1);
+            return Raycast(new Ray(origin, direction), out hitInfo, distance, DefaultRaycastLayers);
         }
     }
 }

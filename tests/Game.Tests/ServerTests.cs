@@ -44,14 +44,6 @@ public class ServerTests : IDisposable {
 		HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + port);
 	}
 
-	/// <summary>Boots to the main menu, past the first run's setup notice if it shows.</summary>
-	void Boot() {
-		Application.LoadLevel(0);
-		game.Until(delegate { return game.Shows("button", "Options") || game.Shows("button", "Continue"); }, 300);
-		if (!game.Shows("button", "Options")) game.Do("click Continue [esc]");
-		game.Until(delegate { return game.Shows("button", "Options"); }, 30);
-	}
-
 	/// <summary>Loads the menu scene again (a later start: the preferences are kept) and waits for its main menu.</summary>
 	void Restart() {
 		Application.LoadLevel("Main Menu");
@@ -64,7 +56,7 @@ public class ServerTests : IDisposable {
 	[Fact]
 	public void NewerVersionOnTheServerOffersTheUpdateAndOpensItsUrl() {
 		Serve("versions.txt", "1.0.2 http://old.example/1.0.2\n9.9.9 http://updates.example/hordes-9.9.9\n");
-		Boot();
+		game.Boot();
 		game.Until(delegate { return game.Shows("button", "Download Update!"); }, 30);
 		game.Do("click Download Update!");
 		Assert.Contains("open URL http://updates.example/hordes-9.9.9", output.ToString());
@@ -73,7 +65,7 @@ public class ServerTests : IDisposable {
 	[Fact]
 	public void NewsReachesTheNewsScreenAndCloseMarksItSeen() {
 		Serve("news.txt", "Siege of the north gate tonight!\n");
-		Boot();
+		game.Boot();
 		game.Until(delegate { return game.Shows("label", "Siege of the north gate tonight!"); }, 30);
 		game.Do("click Close");
 		Assert.False(game.Shows("label", "Siege of the north gate"));
@@ -88,7 +80,7 @@ public class ServerTests : IDisposable {
 	public void BalanceDataIsStoredAndReadIntoPropertiesOnTheNextLevelLoad() {
 		Serve("balance.txt", "41\nBalanceTest.Gold=777\n");
 		// On the first start the update check hands out a GIID while the balance reply, signed for the GIID sent, is on its way.
-		Boot();
+		game.Boot();
 		game.Until(delegate { return Pref("bd") != ""; }, 30);
 		Assert.Equal("41", Pref("bi"));
 		Assert.Equal("BalanceTest.Gold=777", Pref("bd"));
@@ -105,7 +97,7 @@ public class ServerTests : IDisposable {
 		TcpListener own = fake;
 		Task.Run(delegate { Answer(own, "/be/update/", "0123456789abcdef0123456789abcdef 41|BalanceTest.Gold=666"); });
 		Proxy(((IPEndPoint) fake.LocalEndpoint).Port);
-		Boot();
+		game.Boot();
 		game.Do("frames 10");
 		Assert.Equal("", Pref("bd"));
 		Assert.Equal("", Pref("bi"));
@@ -138,7 +130,7 @@ public class ServerTests : IDisposable {
 	[Fact]
 	public void LicenceSubmittedFromTheRegisterScreenShowsTheRefusalAndStaysUnlicensed() {
 		Serve();
-		Boot();
+		game.Boot();
 		// This copy is licensed (DistributionPolicy.useInternalDRM is false); the menu's own debug flag gives its unlicensed branch.
 		((MiscMenuGUI) UnityEngine.Object.FindObjectOfType(typeof(MiscMenuGUI))).debugFakeUnregistered = true;
 		game.Do("frames 1");
@@ -164,7 +156,7 @@ public class ServerTests : IDisposable {
 		int port = ((IPEndPoint) probe.LocalEndpoint).Port;
 		probe.Stop(); // a free port nothing listens on
 		Proxy(port);
-		Boot();
+		game.Boot();
 		game.Do("frames 10");
 		Assert.False(game.Shows("button", "Download Update!"), game.Do("show"));
 		game.Do("click High Scores");

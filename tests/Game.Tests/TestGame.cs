@@ -19,10 +19,22 @@ public class TestGame : IDisposable {
 		Scenes.Register();
 	}
 
-	/// <summary>Loads build index 0 and runs frames until the main menu screen is up.</summary>
+	/// <summary>Loads build index 0 and runs frames until the main menu screen is up, past the
+	/// setup notice a first run shows.</summary>
 	public void Boot() {
 		Application.LoadLevel(0);
-		Until(delegate { return Shows("button", "Options"); }, 300);
+		Until(delegate { return Shows("button", "Options") || Shows("button", "Continue [esc]"); }, 300);
+		if (Shows("button", "Continue [esc]")) Do("click Continue [esc]");
+		Until(delegate { return Shows("button", "Options"); }, 30);
+	}
+
+	/// <summary>Ends the player and starts it again on the same preferences file, re-read as a new
+	/// process would.</summary>
+	public void Restart() {
+		Engine.Reset();
+		PlayerPrefs.FilePath = PrefsPath;
+		Scenes.Register();
+		Boot();
 	}
 
 	/// <summary>Runs one console command and returns what it printed.</summary>

@@ -1,0 +1,166 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using PathFindingSupport;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Issue 8: the gameplay jobs, played in the start's game scene on small grids given to GridManager
+/// as the menu would choose them, the player acting through the console.
+/// </summary>
+public class GameplayTests : IDisposable {
+	readonly TestGame game = new TestGame();
+
+	public void Dispose() { game.Dispose(); }
+
+	/// <summary>A corridor ten cells long: orcs enter at 0:1 and make for the goal at 9:1.</summary>
+	const string Corridor = "grid 10:3\nubt fill\nspawn 0:1\nroute 0:1 9:1\ncamera 0:45:-30 55:0:0\nprop 9:1 0 Goal\n";
+
+	/// <summary>Boots, chooses the grid and properties below as set "Test" and loads the game scene, past the tutorial.</summary>
+	void Play(string grid, string properties) {
+		UnityEngine.Random.seed = 8;
+		Application.LoadLevel(0);
+		GameConfig config = GameConfig.instance;
+		config.grids = With(config.grids, grid);
+		config.supplementalProperties = With(config.supplementalProperties, properties);
+		config.chosenGrid = config.chosenProperties = "Test";
+		config.chosenMessages = "Game";
+		config.gameName = "Test";
+		config.gameCode = "0/0";
+		config.SetPref("st", false);
+		Application.LoadLevel(Scenes.GameScene);
+		game.Until(delegate { return game.Shows("button", "Start Game [space]"); }, 10);
+	}
+
+	static TextAsset[] With(TextAsset[] assets, string text) {
+		List<TextAsset> all = new List<TextAsset>(assets);
+		all.Add(new TextAsset("Test", text.Replace("; ", "\n")));
+		return all.ToArray();
+	}
+
+	static Player Player { get { return Player.instance; } }
+
+	static Vector3 Cell(int x, int y) { return GridManager.grid.GetNode(x, y).GetPos(); }
+
+	void Aim(Vector3 v) { Assert.Equal("", game.Do("aim " + v.x + " " + v.y + " " + v.z)); }
+
+	static RTSUnit[] Creeps() {
+		return UnityEngine.Object.FindObjectsOfType(typeof(RTSUnit)).Cast<RTSUnit>().Where(u => u.tag == "Units" && u.IsAlive()).ToArray();
+	}
+
+	static Spawner Wave(int id) {
+		return UnityEngine.Object.FindObjectsOfType(typeof(Spawner)).Cast<Spawner>().First(s => s.waveID == id);
+	}
+
+	[Fact]
+	public void PathGoesAroundBlockedCellsAndNoneGoesThroughAWall() {
+		Play(Corridor + "--t 4:0..1\n", "");
+		PathFinder finder = GridManager.instance.GetFinder();
+		NavPath path = finder.CalcPath(finder.Grid[0, 1], finder.Grid[9, 1]);
+		Assert.NotNull(path);
+		List<string> cells = new List<string>();
+		for (int i = 0; i < path.NumNodes; i++) {
+			cells.Add(path[i].Node.X + ":" + path[i].Node.Y);
+		}
+		Assert.Contains("4:2", cells);
+		Assert.DoesNotContain("4:1", cells);
+		Assert.DoesNotContain("4:0", cells);
+
+		// A wall where the gap was, put up as the grid's preset buildings are.
+		RTSBuilding wall = RTSBuilding.InstantiateFromTemplate(PrefabProvider.instance.prefabSet["Wall"].GetComponent<RTSBuilding>(), null);
+		wall.Place(Cell(4, 2));
+		Engine.Frame();
+		Assert.Same(wall.gameObject, GridManager.grid.GetNode(4, 2).GetBuilding());
+		Assert.Null(finder.CalcPath(finder.Grid[0, 1], finder.Grid[9, 1]));
+	}
+
+	[Fact]
+	public void PlacementThatWouldCutTheOnlyRouteIsRefused() {
+		Play(Corridor + "--t 4:0..1\n", "");
+		int cost = PrefabProvider.instance.prefabSet["Wall"].GetComponent<RTSBuilding>().attributes.Value(Attr.Cost);
+		int gold = Player.GoldLeft;
+		Assert.Equal("", game.Do("click Wall icon"));
+		Aim(Cell(6, 0));
+		game.Do("press");
+		Assert.True(GridManager.grid.GetNode(6, 0).HasBuilding());
+		Assert.Equal(gold - cost, Player.GoldLeft);
+
+		Aim(Cell(4, 2));
+		game.Do("press");
+		Assert.False(GridManager.grid.GetNode(4, 2).HasBuilding());
+		Assert.Equal(gold - cost, Player.GoldLeft);
+	}
+
+	[Fact]
+	public void TowerKillsACreepInRangeAndThePlayerGetsItsGoldAndPoints() {
+		Play(Corridor + "building 5:2 LightningTower true\n", "Orc.Health=20; Orc.MovementRate=8");
+		int gold = Player.GoldLeft;
+		game.Do("key space");
+		game.Until(delegate { return Player.Kills > 0; }, 600);
+		Assert.Equal(1, Player.Kills);
+		Assert.Equal(Wave(1).pointValue, Player.Score);
+		Assert.Equal(gold + Wave(1).goldValue, Player.GoldLeft);
+		Assert.Equal(Player.InitialLives, Player.LivesLeft);
+	}
+
+	[Fact]
+	public void CreepAtTheGoalCostsALifeAndLosingTheLastLifeLosesTheGame() {
+		Play(Corridor, "Player.InitialLives=2; Orc.MovementRate=10");
+		game.Do("key space");
+		game.Until(delegate { return Player.LivesLeft < 2; }, 600);
+		Assert.Equal(1, Player.LivesLeft);
+		game.Do("frames 1");
+		Assert.False(game.Shows("label", "You lose!"));
+		game.Until(delegate { return game.Shows("label", "You lose!"); }, 300);
+		Assert.Equal(0, Player.LivesLeft);
+	}
+
+	[Fact]
+	public void ClearingTheLastWaveWinsTheGame() {
+		Play(Corridor + "building 1:0 LightningTower true\n", "Orc.Health=1");
+		game.Do("key space");
+		game.Do("key space");
+		game.Do("key space");
+		Assert.Same(Wave(3), Player.CurrentWave);
+		game.Until(delegate { return game.Shows("label", "WINNER!"); }, 900);
+		Assert.Equal(Wave(1).numBaddiesToSpawn + Wave(2).numBaddiesToSpawn + Wave(3).numBaddiesToSpawn, Player.Kills);
+		Assert.Equal(Player.InitialLives, Player.LivesLeft);
+	}
+
+	[Fact]
+	public void UpgradingAndSellingATowerMoveTheGoldAsTheRulesSay() {
+		Play(Corridor + "building 7:0 ArrowTower true\n", "");
+		game.Do("key space");
+		RTSBuilding tower = (RTSBuilding) GridManager.grid.GetNode(7, 0).GetBuilding().GetComponent(typeof(RTSBuilding));
+		int cost = tower.attributes.Value(Attr.Cost), upgradeCost = tower.upgradeBuilding.attributes.Value(Attr.Cost);
+		Aim(Cell(7, 0));
+		game.Do("press");
+		int gold = Player.GoldLeft;
+		Assert.Equal("", game.Do("click [U]pgrade for " + upgradeCost + "g"));
+		Assert.Equal(gold - upgradeCost, Player.GoldLeft);
+
+		// In play a tower sells for three quarters of what all its levels cost.
+		int refund = (int) ((cost + upgradeCost) * 0.75f);
+		Assert.Equal("", game.Do("click [S]ell for " + refund + "g"));
+		Assert.Equal(gold - upgradeCost + refund, Player.GoldLeft);
+		Assert.False(GridManager.grid.GetNode(7, 0).HasBuilding());
+	}
+
+	[Fact]
+	public void SpellModifierChangesItsTargetsAttributeOnlyWhileItLasts() {
+		Play(Corridor, "Orc.MovementRate=2");
+		game.Do("key space");
+		game.Until(delegate { return Creeps().Length > 0; }, 300);
+		RTSUnit creep = Creeps()[0];
+		float rate = creep.attributes.BaseAsFloat(Attr.MovementRate);
+		Assert.Equal(rate, creep.attributes.ValueAsFloat(Attr.MovementRate));
+		Assert.Equal("", game.Do("click Fog icon"));
+		game.Until(delegate { FogSpell f = (FogSpell) UnityEngine.Object.FindObjectOfType(typeof(FogSpell)); return f != null && f.State == SpellState.Ongoing; }, 300);
+		game.Do("frames 1");
+		Assert.Equal(rate * 0.5f, creep.attributes.ValueAsFloat(Attr.MovementRate), 3);
+		game.Until(delegate { return UnityEngine.Object.FindObjectOfType(typeof(FogSpell)) == null; }, 600);
+		Assert.True(creep.IsAlive());
+		Assert.Equal(rate, creep.attributes.ValueAsFloat(Attr.MovementRate));
+	}
+}
