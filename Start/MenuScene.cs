@@ -112,7 +112,7 @@ public static class MenuScene {
 		SoundFactory factory = Kit.Add<SoundFactory>(go);
 		GameObject template = Kit.Make("Audio Source", go.transform);
 		Kit.Add<AudioSource>(template);
-		template.active = false;
+		Engine.Prefab(template);
 		factory.audioSourceTemplate = template;
 		Sound music = Kit.New<Sound>();
 		music.sound = Kit.Silent("menu music");

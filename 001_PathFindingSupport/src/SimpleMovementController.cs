@@ -12,6 +12,12 @@ public class SimpleMovementController : MonoBehaviour {
 	private Vector3 startPos;
 	private Quaternion startRot;
 	
+	private void Start()
+	{
+		startPos = transform.position;
+		startRot = transform.rotation;
+	}
+	
 	private void Update()
 	{
 		transform.Translate(Vector3.forward*Time.deltaTime*speed);
