@@ -36,9 +36,7 @@ public static class GameScene {
 		player.gameOverGui = GameScreens.GameOver;
 		camera.menuToHide = GameScreens.Hud;
 
-		// Nothing in the game calls RTSCursor.SetDefaultCursor, so the scene names its default cursor.
-		DefaultCursor cursor = Kit.Add<DefaultCursor>(Kit.Make("Default Cursor"));
-		RTSCursor.SetDefaultCursor(cursor);
+		Kit.Add<DefaultCursor>(Kit.Make("Default Cursor"));
 	}
 
 	static CameraController MainCamera() {
