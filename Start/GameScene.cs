@@ -12,11 +12,7 @@ public static class GameScene {
 	};
 
 	public static void Build() {
-		Properties properties = Kit.Add<Properties>(Kit.Make("Properties"));
-		properties.baseProperties = Kit.Text("Properties.txt");
-		Messages messages = Kit.Add<Messages>(Kit.Make("Messages"));
-		messages.baseMessages = Kit.Text("Messages.txt");
-		messages.vendorMessages = Kit.Text("Vendor.txt");
+		Kit.PropertiesAndMessages();
 		Kit.Add<PauseState>(Kit.Make("PauseState"));
 		Kit.Add<VersionCheck>(Kit.Make("VersionCheck"));
 		Kit.Add<QuitManager>(Kit.Make("QuitManager"));

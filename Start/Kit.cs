@@ -93,6 +93,15 @@ public static class Kit {
 		return skin;
 	}
 
+	/// <summary>Properties and Messages over the base data; the chosen supplemental sets come
+	/// through GameConfig.</summary>
+	public static void PropertiesAndMessages() {
+		Add<Properties>(Make("Properties")).baseProperties = Text("Properties.txt");
+		Messages messages = Add<Messages>(Make("Messages"));
+		messages.baseMessages = Text("Messages.txt");
+		messages.vendorMessages = Text("Vendor.txt");
+	}
+
 	/// <summary>An object with a GUIComponentManager, ready for its GUIBehaviors.</summary>
 	public static GUIComponentManager Screen(string name, GUISkin skin, Transform parent) {
 		GameObject go = Make(name, parent);

@@ -7,11 +7,7 @@ using UnityEngine;
 /// </summary>
 public static class MenuScene {
 	public static void Build() {
-		Properties properties = Kit.Add<Properties>(Kit.Make("Properties"));
-		properties.baseProperties = Kit.Text("Properties.txt");
-		Messages messages = Kit.Add<Messages>(Kit.Make("Messages"));
-		messages.baseMessages = Kit.Text("Messages.txt");
-		messages.vendorMessages = Kit.Text("Vendor.txt");
+		Kit.PropertiesAndMessages();
 
 		GameObject camera = Kit.Make("Main Camera");
 		camera.tag = "MainCamera";

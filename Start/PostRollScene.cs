@@ -6,8 +6,7 @@ using UnityEngine;
 /// </summary>
 public static class PostRollScene {
 	public static void Build() {
-		Properties properties = Kit.Add<Properties>(Kit.Make("Properties"));
-		properties.baseProperties = Kit.Text("Properties.txt");
+		Kit.Add<Properties>(Kit.Make("Properties")).baseProperties = Kit.Text("Properties.txt");
 		Kit.Add<VersionCheck>(Kit.Make("VersionCheck"));
 		PostRoll postRoll = Kit.Add<PostRoll>(Kit.Make("PostRoll"));
 		postRoll.skin = Kit.Skin("Post Roll Skin");
