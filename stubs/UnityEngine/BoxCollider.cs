@@ -9,9 +9,7 @@ namespace UnityEngine
         internal override bool GetShape(out Physics.Shape shape)
         {
             Vector3 s = transform.lossyScale;
-            Quaternion r = transform.rotation;
-            shape = Physics.Shape.Box(transform.TransformPoint(center),
-                r * new Vector3(1, 0, 0), r * new Vector3(0, 1, 0), r * new Vector3(0, 0, 1),
+            shape = Physics.Shape.Box(transform.TransformPoint(center), transform.right, transform.up, transform.forward,
                 new Vector3(System.Math.Abs(size.x * s.x) / 2, System.Math.Abs(size.y * s.y) / 2, System.Math.Abs(size.z * s.z) / 2));
             return true;
         }

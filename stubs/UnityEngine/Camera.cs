@@ -51,7 +51,7 @@ namespace UnityEngine
         {
             Transform t = transform;
             Vector3 v = position - t.position;
-            float x = Physics.Dot(v, t.right), y = Physics.Dot(v, t.up), z = Physics.Dot(v, t.forward);
+            float x = Vector3.Dot(v, t.right), y = Vector3.Dot(v, t.up), z = Vector3.Dot(v, t.forward);
             float th = TanHalf;
             return new Vector3((x / (z * th * aspect) + 1f) * 0.5f * Screen.width, (y / (z * th) + 1f) * 0.5f * Screen.height, z);
         }

@@ -23,8 +23,6 @@ namespace UnityEngine
 
         private static Dictionary<long, Collider[]> s_Pairs = new Dictionary<long, Collider[]>();
 
-        internal static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
-        private static Vector3 Cross(Vector3 a, Vector3 b) { return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x); }
 
         [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
         public static void Reset() { s_Pairs = new Dictionary<long, Collider[]>(); }
@@ -91,7 +89,7 @@ namespace UnityEngine
 
         private static bool Overlap(Shape a, Shape b)
         {
-            if (!a.box && !b.box) { Vector3 d = a.c - b.c; return Dot(d, d) <= (a.r + b.r) * (a.r + b.r); }
+            if (!a.box && !b.box) { Vector3 d = a.c - b.c; return Vector3.Dot(d, d) <= (a.r + b.r) * (a.r + b.r); }
             if (a.box && !b.box) return SphereBox(b, a);
             if (!a.box) return SphereBox(a, b);
             return BoxBox(a, b);
@@ -102,11 +100,11 @@ namespace UnityEngine
             Vector3 d = s.c - b.c, closest = b.c;
             for (int i = 0; i < 3; i++)
             {
-                float q = System.Math.Max(-b.Ext(i), System.Math.Min(b.Ext(i), Dot(d, b.Axis(i))));
+                float q = System.Math.Max(-b.Ext(i), System.Math.Min(b.Ext(i), Vector3.Dot(d, b.Axis(i))));
                 closest = closest + b.Axis(i) * q;
             }
             Vector3 off = s.c - closest;
-            return Dot(off, off) <= s.r * s.r;
+            return Vector3.Dot(off, off) <= s.r * s.r;
         }
 
         // Separating axis test over the 15 axes of two oriented boxes.
@@ -117,14 +115,14 @@ namespace UnityEngine
             for (int i = 0; i < 3; i++)
                 for (int j = 0; j < 3; j++)
                 {
-                    Vector3 c = Cross(a.Axis(i), b.Axis(j));
-                    if (Dot(c, c) > 1e-8f) axes.Add(c);
+                    Vector3 c = Vector3.Cross(a.Axis(i), b.Axis(j));
+                    if (Vector3.Dot(c, c) > 1e-8f) axes.Add(c);
                 }
             foreach (Vector3 l in axes)
             {
                 float ra = 0, rb = 0;
-                for (int i = 0; i < 3; i++) { ra += a.Ext(i) * System.Math.Abs(Dot(a.Axis(i), l)); rb += b.Ext(i) * System.Math.Abs(Dot(b.Axis(i), l)); }
-                if (System.Math.Abs(Dot(t, l)) > ra + rb) return false;
+                for (int i = 0; i < 3; i++) { ra += a.Ext(i) * System.Math.Abs(Vector3.Dot(a.Axis(i), l)); rb += b.Ext(i) * System.Math.Abs(Vector3.Dot(b.Axis(i), l)); }
+                if (System.Math.Abs(Vector3.Dot(t, l)) > ra + rb) return false;
             }
             return true;
         }
@@ -136,7 +134,7 @@ namespace UnityEngine
             if (!s.box)
             {
                 Vector3 m = o - s.c;
-                float b = Dot(m, d), c = Dot(m, m) - s.r * s.r;
+                float b = Vector3.Dot(m, d), c = Vector3.Dot(m, m) - s.r * s.r;
                 if (c <= 0 || b > 0) return false;
                 float disc = b * b - c;
                 if (disc < 0) return false;
@@ -150,7 +148,7 @@ namespace UnityEngine
             bool inside = true;
             for (int i = 0; i < 3; i++)
             {
-                float lo = Dot(o - s.c, s.Axis(i)), ld = Dot(d, s.Axis(i)), ext = s.Ext(i);
+                float lo = Vector3.Dot(o - s.c, s.Axis(i)), ld = Vector3.Dot(d, s.Axis(i)), ext = s.Ext(i);
                 if (System.Math.Abs(lo) > ext) inside = false;
                 if (System.Math.Abs(ld) < 1e-9f) { if (System.Math.Abs(lo) > ext) return false; continue; }
                 float t1 = (-ext - lo) / ld, t2 = (ext - lo) / ld;
