@@ -47,8 +47,8 @@ public class Attributes
 		if(instances.ContainsKey(a)) {
 			float before					= instances[a].value;
 			instances[a].unmodifiedValue	= value;
-			if(isInitialized && instances[a].value != before) {
-				this.DoCallback(a, AttributeEvent.Boosted);
+			if(isInitialized) {
+				BoostIfChanged(a, before);
 			}
 		}
 	}
@@ -95,27 +95,28 @@ public class Attributes
 
 	// The callbacks get ModifierAdded, then Boosted if the modified value changed.
 	public void AddModifier(AttributeModifier modifier) {
-		if(instances.ContainsKey(modifier.whichAttribute)) {
-			AttributeInstance ai	= instances[modifier.whichAttribute];
-			float before			= ai.value;
-
-			ai.AddModifier(modifier);
-			if(ai.value != before) {
-				this.DoCallback(modifier.whichAttribute, AttributeEvent.Boosted);
-			}
+		Attr a	= modifier.whichAttribute;
+		if(instances.ContainsKey(a)) {
+			float before	= instances[a].value;
+			instances[a].AddModifier(modifier);
+			BoostIfChanged(a, before);
 		}
 	}
 
 	// The callbacks get ModifierRemoved, then Boosted if the modified value changed.
 	public void RemoveModifier(AttributeModifier modifier) {
-		if(instances.ContainsKey(modifier.whichAttribute)) {
-			AttributeInstance ai	= instances[modifier.whichAttribute];
-			float before			= ai.value;
+		Attr a	= modifier.whichAttribute;
+		if(instances.ContainsKey(a)) {
+			float before	= instances[a].value;
+			instances[a].RemoveModifier(modifier);
+			BoostIfChanged(a, before);
+		}
+	}
 
-			ai.RemoveModifier(modifier);
-			if(ai.value != before) {
-				this.DoCallback(modifier.whichAttribute, AttributeEvent.Boosted);
-			}
+	// The callbacks get Boosted if the modified value moved away from before.
+	private void BoostIfChanged(Attr a, float before) {
+		if(instances[a].value != before) {
+			this.DoCallback(a, AttributeEvent.Boosted);
 		}
 	}
 

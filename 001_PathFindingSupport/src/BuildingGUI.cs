@@ -291,6 +291,9 @@ public partial class BuildingGUI : GUIBehavior {
             SetBuilding(-1, false);
     }
 
+    // The copy the placement cursor holds while a building is chosen for placing.
+    private RTSBuilding placing;
+
     /// <summary>
     /// Makes menu item index the building shown, or none with -1. A building chosen for placing
     /// (showCancelButton, set by a click or its shortcut) drives the placement cursor with a new
@@ -298,8 +301,6 @@ public partial class BuildingGUI : GUIBehavior {
     /// each placement (followed by ResetBuilding) gets its own; a hovered one (false) is only
     /// previewed, and the cursor is put away.
     /// </summary>
-    private RTSBuilding placing;
-
     public void SetBuilding(int index, bool showCancelButton) {
         chosenBuildingType = index;
         showBuildingCancelButton = showCancelButton;

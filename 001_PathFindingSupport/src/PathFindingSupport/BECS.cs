@@ -182,7 +182,7 @@ public enum AttributeEvent {
     Initialized, //!< Attribute is initialized to the base value for the corresponding field
     ModifierAdded, //!< New modifier has been added to the list of this Attribute's modifiers and recalculation is imminent
     ModifierRemoved, //!< A modifier has been removed from the list of this Attribute's modifiers and recalculating is imminent
-    Boosted, //!< The value has been changed by a modifier, so values kept against it (current health) are capped to it
+    Boosted, //!< The value has changed after initialization (a modifier, or a new base value once started), so values kept against it (current health) are capped to it
 }
 
 /**
