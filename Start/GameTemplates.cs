@@ -245,15 +245,21 @@ public static class GameTemplates {
 		b.projectileTemplate = shot;
 	}
 
+	/// <summary>A shot with its particle trail, which hits what its trigger of that radius touches.</summary>
+	static Projectile Shot(string key, string trail, float radius) {
+		GameObject go = Kit.Make(key, holder);
+		Attrs(go, PreconfiguredAttributeSets.Projectile, key);
+		Kit.Add<ParticleEmitter>(Kit.Make(trail, go.transform));
+		Projectile shot = Kit.Add<SimpleParticleProjectile>(go);
+		Keys(shot, key);
+		Sphere(go, radius, true);
+		return shot;
+	}
+
 	/// <summary>The arrow: a glowing shot that burns what it hits.</summary>
 	static Projectile ShotTemplate() {
-		GameObject go = Kit.Make("ArrowShot", holder);
-		Attrs(go, PreconfiguredAttributeSets.Projectile, "ArrowShot");
-		Kit.Add<ParticleEmitter>(Kit.Make("Glow", go.transform));
-		Projectile shot = Kit.Add<SimpleParticleProjectile>(go);
-		Keys(shot, "ArrowShot");
+		Projectile shot = Shot("ArrowShot", "Glow", 1f);
 		shot.castOnTarget = Burn;
-		Sphere(go, 1f, true);
 		return shot;
 	}
 
@@ -269,14 +275,9 @@ public static class GameTemplates {
 
 	/// <summary>A smoking cannonball hurts the orcs around its target too (splash).</summary>
 	static Projectile BallTemplate() {
-		GameObject go = Kit.Make("Cannonball", holder);
-		Attrs(go, PreconfiguredAttributeSets.Projectile, "Cannonball");
-		Kit.Add<ParticleEmitter>(Kit.Make("Smoke", go.transform));
-		Projectile p = Kit.Add<SimpleParticleProjectile>(go);
-		Keys(p, "Cannonball");
-		p.doesSplashDamage = true;
-		Sphere(go, 3f, true);
-		return p;
+		Projectile ball = Shot("Cannonball", "Smoke", 3f);
+		ball.doesSplashDamage = true;
+		return ball;
 	}
 
 	static GameObject WallTemplate() {
