@@ -23,7 +23,7 @@ namespace UnityEngine
         static readonly List<Object> s_DestroyQueue = new List<Object>();
         static readonly List<Routine> s_Routines = new List<Routine>();
         static readonly List<MonoBehaviour> s_Pending = new List<MonoBehaviour>();
-        static readonly Dictionary<string, MethodInfo> s_Methods = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> s_Methods = new Dictionary<(Type, string, int), MethodInfo>();
         static int s_Defer, s_PendingLevel = -1;
         static bool s_InFrame, s_QuitRequested;
         internal static bool s_QuitCancelled;
@@ -337,7 +337,7 @@ namespace UnityEngine
 
         static MethodInfo Resolve(Type type, string name, int argc)
         {
-            string key = type.FullName + ":" + name + ":" + argc;
+            (Type, string, int) key = (type, name, argc);
             MethodInfo found;
             if (s_Methods.TryGetValue(key, out found)) return found;
             MethodInfo fallback = null;
