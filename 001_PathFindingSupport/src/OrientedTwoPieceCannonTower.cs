@@ -95,7 +95,7 @@ public class OrientedTwoPieceCannonTower : MonoBehaviour, TowerDelegate {
 		zAxis.transform.rotation = Quaternion.Euler(new Vector3(0, euler.y, 0));
 		yAxis.transform.rotation = Quaternion.Euler(euler);
 		
-		distanceFromTarget = Mathf.Abs(Quaternion.Angle(yRotation, yAxis.transform.rotation));
+		distanceFromTarget = Mathf.Abs(Quaternion.Angle(newrot, yAxis.transform.rotation));
 		
 		// A pending request stays set until a shot is made, so a request made while the cannon has
 		// no target fires later.

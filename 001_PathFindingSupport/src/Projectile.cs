@@ -130,7 +130,7 @@ public class Projectile : AttributedBehaviour, Caster {
 				if (percentAffected < 0) {
 					percentAffected = 0;
 				}
-				float scaledDamage = damageAmount * percentAffected * Time.deltaTime;
+				float scaledDamage = damageAmount * percentAffected;
 				itr.InflictDamage(damageType, scaledDamage, false);
 				if (castOnTarget != null) {
 					if (castOnTarget.IsTargetValid(itr)) {

@@ -10,10 +10,11 @@ public static class ScoreModel {
 
 	/// <summary>
 	/// Pays up to 10 points per wave number for the share of the cooldown that was still left, so
-	/// calling wave 3 at once gives 40 and halfway through its cooldown 20; no time left pays 0.
+	/// calling wave 3 halfway through its cooldown gives 20. No time left pays 0, and so does a
+	/// full cooldown: Spawner passes that while the wave is still releasing its units.
 	/// </summary>
 	public static int GetBonusValueForTimeRemaining(float remainingTime, float cooldownDelay, int waveID) {
-		if (remainingTime <= 0 || cooldownDelay <= 0) {
+		if (remainingTime <= 0 || remainingTime >= cooldownDelay) {
 			return 0;
 		}
 		return (int)(10.0f * (waveID + 1) * (remainingTime / cooldownDelay));

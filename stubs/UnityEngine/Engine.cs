@@ -106,6 +106,7 @@ namespace UnityEngine
                 Broadcast("Update");
                 Resume(false);
                 Broadcast("LateUpdate");
+                Hook(Render);
                 Hook(GUI.RunFrame);
                 Resume(true);
                 ProcessDestroyQueue();
@@ -128,6 +129,18 @@ namespace UnityEngine
                 DoQuit();
             }
             Hook(Input.EndFrame);
+        }
+
+        /// <summary>Nothing is drawn, but each enabled camera's object is told just before and after its camera renders.</summary>
+        static void Render()
+        {
+            foreach (Object o in FindAll(typeof(Camera)))
+            {
+                Camera cam = (Camera)o;
+                if (!cam.enabled) continue;
+                Send(cam.gameObject, "OnPreRender", null);
+                Send(cam.gameObject, "OnPostRender", null);
+            }
         }
 
         static void Hook(Action a)

@@ -163,4 +163,30 @@ public class GameplayTests : IDisposable {
 		Assert.True(creep.IsAlive());
 		Assert.Equal(rate, creep.attributes.ValueAsFloat(Attr.MovementRate));
 	}
+
+	[Fact]
+	public void CannonballSplashGivesANeighbourItsShareByDistance() {
+		Play(Corridor + "building 8:0 Cannon true\n", "Orc.MovementRate=0");
+		game.Do("key space");
+		game.Until(delegate { return Creeps().Length == 2; }, 300);
+		// Two orcs 2 apart, out in the cannon's range: one takes the ball's 30, the other (6 - 2) / 6 of it.
+		RTSUnit[] pair = Creeps();
+		pair[0].transform.position = Cell(6, 1);
+		pair[1].transform.position = Cell(6, 1) + new Vector3(2, 0, 0);
+		game.Until(delegate { return pair.Any(c => c.GetHealth() < Wave(1).startingHealth); }, 300);
+		Assert.Equal(new[] { 10, 20 }, pair.Select(c => c.GetHealth()).OrderBy(h => h).ToArray());
+	}
+
+	[Fact]
+	public void NextWaveCalledWhileTheWaveIsReleasingPaysNoBonusAndDuringItsCooldownDoes() {
+		Play(Corridor, "Orc.MovementRate=1");
+		game.Do("key space");
+		game.Do("key space");
+		Assert.Same(Wave(2), Player.CurrentWave);
+		Assert.Equal(0, Player.Bonus);
+		game.Until(delegate { return Wave(2).baddieCache.Count == 0; }, 600);
+		game.Do("key space");
+		Assert.Same(Wave(3), Player.CurrentWave);
+		Assert.True(Player.Bonus > 0);
+	}
 }
