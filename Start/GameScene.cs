@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -9,6 +10,15 @@ public static class GameScene {
 	/// <summary>The named icon sets GameConfig holds for the game's menus and waves.</summary>
 	public static readonly string[] IconSets = new string[] {
 		"ArrowTower", "LightningTower", "Cannon", "Wall", "Fog", "Bait", "Irradiate", "Teleport", "Weaken", "Orc"
+	};
+
+	/// <summary>What each game event plays: the scene's sounds, silent clips named after what they stand for.</summary>
+	public static readonly Dictionary<string, string> Sounds = new Dictionary<string, string> {
+		{ "OnClick", "click" }, { "OnPlaceBuilding", "build" }, { "OnUpgradeBuilding", "upgrade" }, { "OnSell", "sell" },
+		{ "OnFire", "fire" }, { "OnStartFiring", "lightning" }, { "OnLaunch", "fanfare" }, { "OnImpact", "impact" },
+		{ "OnDamage", "hit" }, { "OnContinuousDamage", "burn" }, { "OnDeath", "death" }, { "OnCast", "cast" },
+		{ "OnPickup", "pickup" }, { "OnDrop", "drop" }, { "OnWin", "win" }, { "OnLose", "lose" }, { "OnVictory", "goal" },
+		{ "OnGem1", "gem 1" }, { "OnGem2", "gem 2" }, { "OnGem3", "gem 3" }
 	};
 
 	public static void Build() {
@@ -24,6 +34,7 @@ public static class GameScene {
 
 		GameTemplates.Build();
 		CameraController camera = MainCamera();
+		Kit.Sounds("game music", Sounds);
 		Material mountains = Water();
 		Ground(mountains);
 		Player player = PlayerObject();

@@ -77,6 +77,12 @@ public static class GameScreens {
 		dialog.messageSearchPath = new string[] { "ModalDialogGUI" };
 		Kit.Add<Letterbox>(Kit.Make("Letterbox")).skin = skin;
 
+		foreach (GUIComponentManager s in new GUIComponentManager[] { slides, Hud, menu, options, reminder, slide, tutorial }) {
+			Kit.EventSounds(s.gameObject, GameScene.Sounds, "OnClick");
+		}
+		Kit.EventSounds(over.gameObject, GameScene.Sounds, "OnClick", "OnWin", "OnLose");
+		Kit.EventSounds(dialog.gameObject, GameScene.Sounds, "OnClick");
+
 		// The reminder is the first screen (it alone opens the game menu); the rest wait to be opened.
 		foreach (GUIComponentManager s in new GUIComponentManager[] { Hud, menu, options, over, slide, tutorial, debug }) {
 			s.gameObject.SetActiveRecursively(false);

@@ -41,6 +41,7 @@ public static class GameTemplates {
 
 		Goal = Prop("Goal", 2.5f);
 		Kit.Add<CatchUnit>(Goal);
+		Kit.EventSounds(Goal, GameScene.Sounds, "OnVictory");
 		Flag = FlagTemplate();
 		Gem = GemTemplate();
 		Ledge = LedgeTemplate();
@@ -174,6 +175,7 @@ public static class GameTemplates {
 		unit.carryNode = Child(go, "Carry Node", 2.5f);
 		Box(go, 2f, false);
 		Selectron(go, "Orc");
+		Kit.EventSounds(go, GameScene.Sounds, "OnClick", "OnDamage", "OnContinuousDamage", "OnDeath");
 
 		GameObject bone = go;
 		foreach (string b in new string[] { "Bip01", "Bip01 Pelvis", "Bip01 Spine", "Bip01 Spine1", "Bip01 Neck", "Bip01 Head" }) {
@@ -225,6 +227,7 @@ public static class GameTemplates {
 		Model(go, key + " Model", 2f);
 		Child(go, "Launch Point", 4f);
 		Kit.Add<T>(go);
+		Kit.EventSounds(go, GameScene.Sounds, "OnClick", "OnUpgradeBuilding", "OnSell", typeof(T) == typeof(LightningTower) ? "OnStartFiring" : "OnFire");
 		return go;
 	}
 
@@ -253,6 +256,7 @@ public static class GameTemplates {
 		Projectile shot = Kit.Add<SimpleParticleProjectile>(go);
 		Keys(shot, key);
 		Sphere(go, radius, true);
+		Kit.EventSounds(go, GameScene.Sounds, "OnImpact");
 		return shot;
 	}
 
@@ -286,6 +290,7 @@ public static class GameTemplates {
 		Entity<RTSBuilding>(go, "Wall");
 		Box(go, 4f, false);
 		Selectron(go, "Wall");
+		Kit.EventSounds(go, GameScene.Sounds, "OnClick", "OnSell");
 		Model(go, "Wall Model", 1.5f);
 		return go;
 	}
@@ -308,6 +313,7 @@ public static class GameTemplates {
 		Keys(item, "Flag");
 		item.messageKey = "Flag";
 		item.respawnOnOwnerDeath = true;
+		Kit.EventSounds(go, GameScene.Sounds, "OnPickup", "OnDrop");
 		Kit.Add<Rotator>(go.transform.Find("Flag Model").gameObject).rate = new Vector3(0, 45, 0);
 		return go;
 	}
@@ -329,7 +335,8 @@ public static class GameTemplates {
 		item.respawnOnOwnerDeath = true;
 		Box(go, 2f, true);
 		Kit.Add<GemSelectron>(go).propertyKey = "Gem";
-		Kit.Add<SoundEventHandler>(go);
+		// GemRandomizer points the pickup at the chosen gem's sound, and the bouncer lands with it.
+		Kit.EventSounds(go, GameScene.Sounds, "OnPickup", "OnDrop", "OnGem1", "OnGem2", "OnGem3");
 		GemRandomizer r = Kit.Add<GemRandomizer>(go);
 		r.bouncer = Kit.Add<ObjectBouncer>(go);
 		GameObject models = Child(go, "Gems", 1f);
@@ -368,6 +375,7 @@ public static class GameTemplates {
 		view.transform.localPosition = new Vector3(0, 15, -15);
 		view.transform.localRotation = Quaternion.Euler(45, 0, 0);
 		Kit.Add<InitialZoom>(go).zoomTarget = view.transform;
+		Kit.EventSounds(go, GameScene.Sounds, "OnLaunch");
 		return go;
 	}
 
@@ -378,6 +386,7 @@ public static class GameTemplates {
 		Keys(s, key);
 		s.messageKey = key;
 		s.componentId = id;
+		Kit.EventSounds(go, GameScene.Sounds, "OnCast");
 		return s;
 	}
 
@@ -426,6 +435,7 @@ public static class GameTemplates {
 		c.radiusSphere = RadiusSphere;
 		c.goodColor = new Color(0, 1, 0, 0.5f);
 		c.badColor = new Color(1, 0, 0, 0.5f);
+		Kit.EventSounds(go, GameScene.Sounds, "OnPlaceBuilding");
 		return c;
 	}
 }

@@ -87,6 +87,42 @@ public static class Kit {
 		return new AudioClip(name, 0.5f);
 	}
 
+	/// <summary>A scene's SoundFactory: its music, looping from the start, and the sounds its events play,
+	/// each one at a time, all silent clips played through one audio source template.</summary>
+	public static void Sounds(string music, IDictionary<string, string> soundForEvent) {
+		GameObject go = Make("SoundFactory");
+		SoundFactory factory = Add<SoundFactory>(go);
+		GameObject template = Make("Audio Source", go.transform);
+		Add<AudioSource>(template);
+		Engine.Prefab(template);
+		factory.audioSourceTemplate = template;
+		List<Sound> sounds = new List<Sound>();
+		Sound musicSound = New<Sound>();
+		musicSound.sound = Silent(music);
+		musicSound.isMusic = true;
+		musicSound.startOnWake = true;
+		musicSound.isContinuous = true;
+		sounds.Add(musicSound);
+		foreach (string name in soundForEvent.Values) {
+			Sound effect = New<Sound>();
+			effect.sound = Silent(name);
+			effect.isOneAtATime = true;
+			sounds.Add(effect);
+		}
+		factory.soundDefs = sounds.ToArray();
+	}
+
+	/// <summary>Has an object play the factory's sound for each of these game events.</summary>
+	public static void EventSounds(GameObject go, IDictionary<string, string> soundForEvent, params string[] events) {
+		SoundEventDef[] defs = new SoundEventDef[events.Length];
+		for (int i = 0; i < events.Length; i++) {
+			defs[i] = New<SoundEventDef>();
+			defs[i].eventName = events[i];
+			defs[i].soundName = soundForEvent[events[i]];
+		}
+		Add<SoundEventHandler>(go).sounds = defs;
+	}
+
 	public static GUISkin Skin(string name) {
 		GUISkin skin = new GUISkin();
 		skin.name = name;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -6,6 +7,9 @@ using UnityEngine;
 /// register screens. Behind them run the version check, sounds and the attract decoration.
 /// </summary>
 public static class MenuScene {
+	/// <summary>The menu's one sound: each screen plays the click.</summary>
+	static readonly Dictionary<string, string> Sounds = new Dictionary<string, string> { { "OnClick", "click" } };
+
 	public static void Build() {
 		Kit.PropertiesAndMessages();
 
@@ -18,7 +22,7 @@ public static class MenuScene {
 		versionCheck.doCheck = true;
 		Kit.Add<PauseState>(Kit.Make("PauseState"));
 		Kit.Add<QuitManager>(Kit.Make("QuitManager"));
-		Sounds();
+		Kit.Sounds("menu music", Sounds);
 
 		GUISkin skin = Kit.Skin("Menu Skin");
 		GUIComponentManager setup = Kit.Screen("Setup", skin, null);
@@ -60,14 +64,14 @@ public static class MenuScene {
 		GUIComponentManager[] screens = new GUIComponentManager[] { setup, main, scores, options, credits, register };
 		Kit.Exclusive(screens);
 		foreach (GUIComponentManager screen in screens) {
-			ClickSound(screen.gameObject);
+			Kit.EventSounds(screen.gameObject, Sounds, "OnClick");
 			screen.gameObject.SetActiveRecursively(false);
 		}
 
 		ModalDialogGUI modal = Kit.Add<ModalDialogGUI>(Kit.Make("Modal Dialog"));
 		modal.skin = skin;
 		modal.messageSearchPath = new string[] { "ModalDialogGUI" };
-		ClickSound(modal.gameObject);
+		Kit.EventSounds(modal.gameObject, Sounds, "OnClick");
 
 		SplashScreen splash = Kit.Add<SplashScreen>(Kit.Make("Splash"));
 		splash.splashImage = Kit.Blank("splash");
@@ -100,33 +104,6 @@ public static class MenuScene {
 		sub.allowInDemo = order == 0;
 		sub.displayOrder = order;
 		return sub;
-	}
-
-	/// <summary>The factory holds the menu music and the click; each screen plays the click.</summary>
-	static void Sounds() {
-		GameObject go = Kit.Make("SoundFactory");
-		SoundFactory factory = Kit.Add<SoundFactory>(go);
-		GameObject template = Kit.Make("Audio Source", go.transform);
-		Kit.Add<AudioSource>(template);
-		Engine.Prefab(template);
-		factory.audioSourceTemplate = template;
-		Sound music = Kit.New<Sound>();
-		music.sound = Kit.Silent("menu music");
-		music.isMusic = true;
-		music.startOnWake = true;
-		music.isContinuous = true;
-		Sound click = Kit.New<Sound>();
-		click.sound = Kit.Silent("click");
-		click.isOneAtATime = true;
-		factory.soundDefs = new Sound[] { music, click };
-	}
-
-	public static void ClickSound(GameObject screen) {
-		SoundEventHandler handler = Kit.Add<SoundEventHandler>(screen);
-		SoundEventDef click = Kit.New<SoundEventDef>();
-		click.eventName = "OnClick";
-		click.soundName = "click";
-		handler.sounds = new SoundEventDef[] { click };
 	}
 
 	/// <summary>Runners launched across the back of the menu, a row of banners and a turning globe.</summary>

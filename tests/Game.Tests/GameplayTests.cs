@@ -53,6 +53,11 @@ public class GameplayTests : IDisposable {
 		return UnityEngine.Object.FindObjectsOfType(typeof(Spawner)).Cast<Spawner>().First(s => s.waveID == id);
 	}
 
+	/// <summary>True while the scene's sound of that name plays (its audio source's play state).</summary>
+	static bool Playing(string sound) {
+		return UnityEngine.Object.FindObjectsOfType(typeof(AudioSource)).Cast<AudioSource>().Any(a => a.clip.name == sound && a.isPlaying);
+	}
+
 	[Fact]
 	public void PathGoesAroundBlockedCellsAndNoneGoesThroughAWall() {
 		Play(Corridor + "--t 4:0..1\n", "");
@@ -188,5 +193,47 @@ public class GameplayTests : IDisposable {
 		game.Do("key space");
 		Assert.Same(Wave(3), Player.CurrentWave);
 		Assert.True(Player.Bonus > 0);
+	}
+	[Fact]
+	public void TowerFiringPlaysItsSoundAndTheMusicAndEffectsOptionsSilenceThem() {
+		Play(Corridor + "building 5:2 ArrowTower true\n", "Orc.Health=1000; Orc.MovementRate=1");
+		Assert.True(Playing("game music"));
+		game.Do("key space");
+		game.Until(delegate { return Playing("fire"); }, 600);
+
+		GameConfig.instance.SetPref("pm", false);
+		Assert.False(Playing("game music"));
+		GameConfig.instance.SetPref("ps", false);
+		game.Until(delegate { return !Playing("fire"); }, 30);
+		int shots = 0;
+		for (int i = 0; i < 90; i++) {
+			game.Do("frames 1");
+			shots += UnityEngine.Object.FindObjectsOfType(typeof(Projectile)).Length;
+			Assert.False(Playing("fire"));
+		}
+		Assert.True(shots > 0);
+	}
+
+	[Fact]
+	public void GemDroppedByAKilledCarrierBouncesAndLandsWithTheChosenGemsSound() {
+		Play(Corridor + "prop 4:1 0 Gem\n", "");
+		InventoryItem gem = (InventoryItem) UnityEngine.Object.FindObjectOfType(typeof(InventoryItem));
+		string sound = GameScene.Sounds[((ObjectBouncer) gem.GetComponent(typeof(ObjectBouncer))).LandEffect];
+		Vector3 home = gem.transform.position;
+		game.Do("key space");
+		game.Until(delegate { return gem.IsInInventory; }, 600);
+		Assert.True(Playing(sound));
+		game.Until(delegate { return !Playing(sound); }, 30);
+
+		// The carrier and the orcs behind it die, so that none picks the gem up again at once.
+		foreach (RTSUnit creep in Creeps()) {
+			creep.InflictDamage(Damage.Physical, 1000, false);
+		}
+		Assert.False(gem.IsInInventory);
+		float top = home.y;
+		game.Until(delegate { top = Mathf.Max(top, gem.transform.position.y); return Playing(sound); }, 60);
+		Assert.True(top > home.y + 1);
+		Assert.Equal(home.x, gem.transform.position.x);
+		Assert.Equal(home.y, gem.transform.position.y, 3);
 	}
 }
