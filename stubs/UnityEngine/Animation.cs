@@ -12,7 +12,6 @@ namespace UnityEngine
     {
         public string name { get; set; }
         public float speed { get; set; } = 1f;
-        public WrapMode wrapMode { get; set; }
     }
 
     public class Animation : Behaviour
@@ -45,14 +44,10 @@ namespace UnityEngine
             m_Queue.Clear();
         }
 
-        public void CrossFade(string animation) { CrossFade(animation, 0.3f, PlayMode.StopSameLayer); }
-
         public AnimationState CrossFadeQueued(string animation, float fadeLength)
         {
             m_Queue.Add(animation);
             return this[animation];
         }
-
-        public bool IsPlaying(string name) { return playing == name; }
     }
 }

@@ -5,8 +5,6 @@ namespace UnityEngine
     {
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
-        public float depth { get; set; }
         public float aspect { get { return Screen.height > 0 ? (float)Screen.width / Screen.height : 1f; } }
 
         /// <summary>The first enabled camera on an active object tagged "MainCamera".</summary>
@@ -54,12 +52,6 @@ namespace UnityEngine
             float x = Vector3.Dot(v, t.right), y = Vector3.Dot(v, t.up), z = Vector3.Dot(v, t.forward);
             float th = TanHalf;
             return new Vector3((x / (z * th * aspect) + 1f) * 0.5f * Screen.width, (y / (z * th) + 1f) * 0.5f * Screen.height, z);
-        }
-
-        /// <summary>The world point at depth position.z through the screen point: the inverse of WorldToScreenPoint.</summary>
-        public Vector3 ScreenToWorldPoint(Vector3 position)
-        {
-            return transform.position + Through(position.x, position.y) * position.z;
         }
     }
 }

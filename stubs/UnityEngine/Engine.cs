@@ -90,11 +90,6 @@ namespace UnityEngine
             if (!s_QuitCancelled) HasQuit = true;
         }
 
-        public static void Frames(int n)
-        {
-            for (int i = 0; i < n; i++) Frame();
-        }
-
         public static void Frame()
         {
             s_InFrame = true;

@@ -9,8 +9,6 @@ namespace UnityEngine
         private static GUISkin s_Skin, s_DefaultSkin;
         public static GUISkin skin { get { return s_Skin ?? (s_Skin = DefaultSkin); } set { s_Skin = value ?? DefaultSkin; } }
         public static Color color { get; set; } = Color.white;
-        public static Color backgroundColor { get; set; } = Color.white;
-        public static Color contentColor { get; set; } = Color.white;
         public static bool enabled { get; set; } = true;
         public static bool changed { get; set; }
         public static int depth { get; set; }
@@ -74,7 +72,7 @@ namespace UnityEngine
             foreach (MonoBehaviour b in order)
             {
                 if (b == null || !b.enabled || !b.gameObject.active) continue;
-                s_Skin = null; color = backgroundColor = contentColor = Color.white; enabled = true; depth = 0; changed = false;
+                s_Skin = null; color = Color.white; enabled = true; depth = 0; changed = false;
                 s_Groups.Clear(); s_Offset = new Vector2(0, 0);
                 ev.mousePosition = Input.GUIMouse; ev.shift = Input.Shift; ev.alt = Input.Alt; ev.control = Input.Control;
                 Event.current = ev;
@@ -144,37 +142,26 @@ namespace UnityEngine
 
         private static GUIContent C(string text) { return new GUIContent(text); }
 
-        public static void Label(Rect position, string text) { Label(position, C(text), skin.label); }
         public static void Label(Rect position, string text, GUIStyle style) { Label(position, C(text), style); }
-        public static void Label(Rect position, Texture image) { Label(position, new GUIContent(image), skin.label); }
         public static void Label(Rect position, GUIContent content) { Label(position, content, skin.label); }
         public static void Label(Rect position, GUIContent content, GUIStyle style) { Record("label", content, position, false, style); }
 
-        public static void Box(Rect position, string text) { Box(position, C(text), skin.box); }
-        public static void Box(Rect position, string text, GUIStyle style) { Box(position, C(text), style); }
-        public static void Box(Rect position, GUIContent content) { Box(position, content, skin.box); }
         public static void Box(Rect position, GUIContent content, GUIStyle style) { Record("box", content, position, false, style); }
 
         public static bool Button(Rect position, string text) { return Button(position, C(text), skin.button); }
         public static bool Button(Rect position, string text, GUIStyle style) { return Button(position, C(text), style); }
-        public static bool Button(Rect position, Texture image) { return Button(position, new GUIContent(image), skin.button); }
-        public static bool Button(Rect position, GUIContent content) { return Button(position, content, skin.button); }
         public static bool Button(Rect position, GUIContent content, GUIStyle style)
         {
             Record("button", content, position, false, style);
             return Press(position, TextOf(content));
         }
 
-        public static bool Toggle(Rect position, bool value, string text) { return Toggle(position, value, C(text), skin.toggle); }
-        public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return Toggle(position, value, C(text), style); }
         public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style)
         {
             Record("toggle", content, position, value, style);
             return Press(position, TextOf(content)) ? !value : value;
         }
 
-        public static string TextField(Rect position, string text) { return TextField(position, text, -1, skin.textField); }
-        public static string TextField(Rect position, string text, int maxLength) { return TextField(position, text, maxLength, skin.textField); }
         public static string TextField(Rect position, string text, int maxLength, GUIStyle style)
         {
             if (s_PendingText != null && enabled)
@@ -187,7 +174,6 @@ namespace UnityEngine
             return text;
         }
 
-        public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount) { return SelectionGrid(position, selected, texts, xCount, skin.button); }
         public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount, GUIStyle style)
         {
             return SelectionGrid(position, selected, (texts ?? new string[0]).Select(t => C(t)).ToArray(), xCount, style);

@@ -7,26 +7,16 @@ namespace UnityEngine
 
         public static GUILayoutOption Width(float width) { return new GUILayoutOption(GUILayoutOption.Kind.Width, width); }
         public static GUILayoutOption Height(float height) { return new GUILayoutOption(GUILayoutOption.Kind.Height, height); }
-        public static GUILayoutOption ExpandWidth(bool expand) { return new GUILayoutOption(GUILayoutOption.Kind.ExpandWidth, expand ? 1 : 0); }
-        public static GUILayoutOption ExpandHeight(bool expand) { return new GUILayoutOption(GUILayoutOption.Kind.ExpandHeight, expand ? 1 : 0); }
 
         public static void Label(string text, params GUILayoutOption[] options) { Label(C(text), GUI.skin.label, options); }
         public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { Label(C(text), style, options); }
-        public static void Label(Texture image, params GUILayoutOption[] options) { Label(new GUIContent(image), GUI.skin.label, options); }
         public static void Label(GUIContent content, params GUILayoutOption[] options) { Label(content, GUI.skin.label, options); }
         public static void Label(GUIContent content, GUIStyle style, params GUILayoutOption[] options)
         {
             GUI.Label(GUILayoutUtility.Control("label", content, style, options), content, style);
         }
 
-        public static void Box(string text, params GUILayoutOption[] options) { Box(C(text), GUI.skin.box, options); }
-        public static void Box(GUIContent content, GUIStyle style, params GUILayoutOption[] options)
-        {
-            GUI.Box(GUILayoutUtility.Control("box", content, style, options), content, style);
-        }
-
         public static bool Button(string text, params GUILayoutOption[] options) { return Button(C(text), GUI.skin.button, options); }
-        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return Button(C(text), style, options); }
         public static bool Button(GUIContent content, params GUILayoutOption[] options) { return Button(content, GUI.skin.button, options); }
         public static bool Button(GUIContent content, GUIStyle style, params GUILayoutOption[] options)
         {
@@ -34,23 +24,17 @@ namespace UnityEngine
         }
 
         public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return Toggle(value, C(text), GUI.skin.toggle, options); }
-        public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options) { return Toggle(value, C(text), style, options); }
         public static bool Toggle(bool value, GUIContent content, GUIStyle style, params GUILayoutOption[] options)
         {
             return GUI.Toggle(GUILayoutUtility.Control("toggle", content, style, options), value, content, style);
         }
 
-        public static string TextField(string text, params GUILayoutOption[] options) { return TextField(text, -1, options); }
         public static string TextField(string text, int maxLength, params GUILayoutOption[] options)
         {
             Rect r = GUILayoutUtility.Control("field", C(text ?? ""), GUI.skin.textField, options);
             return GUI.TextField(r, text, maxLength, GUI.skin.textField);
         }
 
-        public static int SelectionGrid(int selected, string[] texts, int xCount, params GUILayoutOption[] options)
-        {
-            return SelectionGrid(selected, texts, xCount, GUI.skin.button, options);
-        }
         public static int SelectionGrid(int selected, string[] texts, int xCount, GUIStyle style, params GUILayoutOption[] options)
         {
             GUIContent[] content = new GUIContent[texts == null ? 0 : texts.Length];
@@ -74,7 +58,6 @@ namespace UnityEngine
         public static void Space(float pixels) { GUILayoutUtility.Leaf(pixels, pixels, false, null, space: true); }
 
         public static void BeginHorizontal(params GUILayoutOption[] options) { GUILayoutUtility.BeginGroup(true, null, options); }
-        public static void BeginHorizontal(GUIStyle style, params GUILayoutOption[] options) { GUILayoutUtility.BeginGroup(true, style, options); }
         public static void EndHorizontal() { GUILayoutUtility.EndGroup(); }
         public static void BeginVertical(params GUILayoutOption[] options) { GUILayoutUtility.BeginGroup(false, null, options); }
         public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) { GUILayoutUtility.BeginGroup(false, style, options); }
@@ -88,7 +71,6 @@ namespace UnityEngine
         }
         public static void EndScrollView() { GUILayoutUtility.EndGroup(); }
 
-        public static void BeginArea(Rect screenRect) { BeginArea(screenRect, GUIContent.none, GUIStyle.none); }
         public static void BeginArea(Rect screenRect, string text) { BeginArea(screenRect, C(text), GUIStyle.none); }
         public static void BeginArea(Rect screenRect, GUIStyle style) { BeginArea(screenRect, GUIContent.none, style); }
         public static void BeginArea(Rect screenRect, string text, GUIStyle style) { BeginArea(screenRect, C(text), style); }

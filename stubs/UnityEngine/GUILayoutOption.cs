@@ -1,9 +1,9 @@
-// Stand-in for the Unity engine: GUILayoutOption (a fixed width/height or expand flag for a GUILayout control); not Unity's code.
+// Stand-in for the Unity engine: GUILayoutOption (a fixed width or height for a GUILayout control); not Unity's code.
 namespace UnityEngine
 {
     public sealed class GUILayoutOption
     {
-        internal enum Kind { Width, Height, ExpandWidth, ExpandHeight }
+        internal enum Kind { Width, Height }
         internal readonly Kind kind;
         internal readonly float value;
 

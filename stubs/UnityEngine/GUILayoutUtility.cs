@@ -27,7 +27,6 @@ namespace UnityEngine
         private static int s_AreaIndex;
         private static readonly List<Entry> s_Stack = new List<Entry>();
         private static readonly Stack<int> s_AreaMarks = new Stack<int>();
-        private static Rect s_LastRect;
 
         internal static void Reset() { s_Trees.Clear(); s_Tree = new Tree(); s_Stack.Clear(); s_AreaMarks.Clear(); }
 
@@ -54,10 +53,7 @@ namespace UnityEngine
         {
             return Control("label", content, style, options);
         }
-        public static Rect GetRect(float width, float height) { return Leaf(width, height, false, options: null); }
         public static Rect GetRect(float width, float height, GUIStyle style) { return Leaf(width, height, false, options: null); }
-        public static Rect GetRect(float width, float height, params GUILayoutOption[] options) { return Leaf(width, height, false, options); }
-        public static Rect GetLastRect() { return s_LastRect; }
 
         internal static int Lines(GUIContent content, float width)
         {
@@ -124,8 +120,6 @@ namespace UnityEngine
                 {
                     case GUILayoutOption.Kind.Width: e.w = o.value; e.fixW = true; e.expW = false; break;
                     case GUILayoutOption.Kind.Height: e.h = o.value; e.fixH = true; e.expH = false; break;
-                    case GUILayoutOption.Kind.ExpandWidth: e.expW = o.value != 0; break;
-                    case GUILayoutOption.Kind.ExpandHeight: e.expH = o.value != 0; break;
                 }
             }
         }
@@ -150,12 +144,12 @@ namespace UnityEngine
         {
             Entry parent = Current();
             if (space) { if (parent.horizontal) h = 0; else w = 0; }
-            if (!s_Layout) return s_LastRect = Next(parent, false, w, h).rect;
+            if (!s_Layout) return Next(parent, false, w, h).rect;
             Entry e = new Entry { w = w, h = h, expW = expW };
             if (flex) { e.flexW = e.expW = parent.horizontal; e.flexH = e.expH = !parent.horizontal; }
             Apply(e, options);
             parent.kids.Add(e);
-            return s_LastRect = new Rect(0, 0, e.w, e.h);
+            return new Rect(0, 0, e.w, e.h);
         }
 
         internal static void BeginGroup(bool horizontal, GUIStyle style, GUILayoutOption[] options, bool scroll = false)

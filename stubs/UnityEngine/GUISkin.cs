@@ -8,13 +8,9 @@ namespace UnityEngine
         public GUIStyle box { get; set; }
         public GUIStyle label { get; set; }
         public GUIStyle textField { get; set; }
-        public GUIStyle textArea { get; set; }
         public GUIStyle button { get; set; }
         public GUIStyle toggle { get; set; }
         public GUIStyle window { get; set; }
-        public GUIStyle scrollView { get; set; }
-        public GUIStyle horizontalScrollbar { get; set; }
-        public GUIStyle verticalScrollbar { get; set; }
         /// <summary>Not a Unity member: WavesGUI reads it (a style named "custom5").</summary>
         public GUIStyle custom5 { get; set; }
         public GUIStyle[] customStyles { get; set; }
@@ -27,13 +23,9 @@ namespace UnityEngine
             box = Make("box", 4, 4, 4, 4);
             label = Make("label", 0, 0, 0, 0);
             textField = Make("textfield", 3, 3, 3, 3);
-            textArea = Make("textarea", 3, 3, 3, 3);
             button = Make("button", 6, 6, 3, 3);
             toggle = Make("toggle", 15, 0, 3, 0);
             window = Make("window", 6, 6, 20, 6);
-            scrollView = Make("scrollview", 0, 0, 0, 0);
-            horizontalScrollbar = Make("horizontalscrollbar", 0, 0, 0, 0);
-            verticalScrollbar = Make("verticalscrollbar", 0, 0, 0, 0);
             custom5 = Make("custom5", 0, 0, 0, 0);
             customStyles = new GUIStyle[] { Make("custom0", 0, 0, 0, 0), Make("custom1", 0, 0, 0, 0) };
         }
@@ -47,9 +39,8 @@ namespace UnityEngine
 
         private IEnumerable<GUIStyle> All()
         {
-            yield return box; yield return label; yield return textField; yield return textArea; yield return button;
-            yield return toggle; yield return window; yield return scrollView; yield return horizontalScrollbar;
-            yield return verticalScrollbar; yield return custom5;
+            yield return box; yield return label; yield return textField; yield return button;
+            yield return toggle; yield return window; yield return custom5;
             if (customStyles != null) foreach (GUIStyle s in customStyles) yield return s;
         }
 

@@ -5,15 +5,12 @@ namespace UnityEngine
     {
         public string name { get; set; }
         public GUIStyleState normal { get; set; }
-        public GUIStyleState hover { get; set; }
         public GUIStyleState active { get; set; }
-        public GUIStyleState focused { get; set; }
         public RectOffset border { get; set; }
         public RectOffset padding { get; set; }
         public RectOffset margin { get; set; }
         public float fixedWidth { get; set; }
         public float fixedHeight { get; set; }
-        public bool wordWrap { get; set; }
 
         public static GUIStyle none { get { return new GUIStyle("none"); } }
 
@@ -21,7 +18,7 @@ namespace UnityEngine
         public GUIStyle(string name)
         {
             this.name = name ?? "";
-            normal = new GUIStyleState(); hover = new GUIStyleState(); active = new GUIStyleState(); focused = new GUIStyleState();
+            normal = new GUIStyleState(); active = new GUIStyleState();
             border = new RectOffset(); padding = new RectOffset(); margin = new RectOffset();
         }
         public GUIStyle(GUIStyle other) : this(other.name)
@@ -30,7 +27,7 @@ namespace UnityEngine
             border = new RectOffset(other.border.left, other.border.right, other.border.top, other.border.bottom);
             padding = new RectOffset(other.padding.left, other.padding.right, other.padding.top, other.padding.bottom);
             margin = new RectOffset(other.margin.left, other.margin.right, other.margin.top, other.margin.bottom);
-            fixedWidth = other.fixedWidth; fixedHeight = other.fixedHeight; wordWrap = other.wordWrap;
+            fixedWidth = other.fixedWidth; fixedHeight = other.fixedHeight;
         }
 
         /// <summary>Looks the style up by name in the current GUI.skin (unknown names give a default style).</summary>
@@ -41,11 +38,6 @@ namespace UnityEngine
         {
             if (fixedHeight > 0) return fixedHeight;
             return GUILayoutUtility.Lines(content, width - padding.horizontal) * GUILayoutUtility.LineHeight + padding.vertical;
-        }
-
-        public Vector2 CalcSize(GUIContent content)
-        {
-            return GUILayoutUtility.NaturalSize("label", content, this);
         }
 
         public override string ToString() { return "GUIStyle '" + name + "'"; }

@@ -22,7 +22,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return (Transform)m_Components[0]; } }
-        public GameObject gameObject { get { return this; } }
 
         public string tag { get { return m_Tag; } set { m_Tag = value; } }
         public int layer { get; set; }
@@ -56,8 +55,6 @@ namespace UnityEngine
             Engine.Register(c);
             return c;
         }
-
-        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
         public Component GetComponent(Type type)
         {
@@ -105,9 +102,7 @@ namespace UnityEngine
                 child.gameObject.CollectInChildren(type, found);
         }
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
@@ -115,9 +110,7 @@ namespace UnityEngine
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
-        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
         public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-        public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
 
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
         {
@@ -152,8 +145,6 @@ namespace UnityEngine
         public Collider collider { get { return (Collider)GetComponent(typeof(Collider)); } }
         public AudioSource audio { get { return (AudioSource)GetComponent(typeof(AudioSource)); } }
         public Light light { get { return (Light)GetComponent(typeof(Light)); } }
-        public Camera camera { get { return (Camera)GetComponent(typeof(Camera)); } }
         public ParticleEmitter particleEmitter { get { return (ParticleEmitter)GetComponent(typeof(ParticleEmitter)); } }
-        public Animation animation { get { return (Animation)GetComponent(typeof(Animation)); } }
     }
 }

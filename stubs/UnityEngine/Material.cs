@@ -48,7 +48,6 @@ namespace UnityEngine
 
         public Color GetColor(string propertyName) { return Get(propertyName, Color.white); }
         public void SetColor(string propertyName, Color value) { m_Props[propertyName] = value; }
-        public float GetFloat(string propertyName) { return Get(propertyName, 0f); }
         public void SetFloat(string propertyName, float value) { m_Props[propertyName] = value; }
         public Texture GetTexture(string propertyName) { return Get<Texture>(propertyName, null); }
         public void SetTexture(string propertyName, Texture texture) { m_Props[propertyName] = texture; }

@@ -41,10 +41,6 @@ namespace UnityEngine
             return Values.TryGetValue(key, out v) ? v : defaultValue;
         }
 
-        public static string GetString(string key) { return GetString(key, ""); }
-
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-
         public static void SetString(string key, string value)
         {
             Values[key] = value;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: RaycastHit (what a Physics.Raycast hit); not Unity's code.
+// Stand-in for the Unity engine: RaycastHit (what a Physics raycast hit); not Unity's code.
 namespace UnityEngine
 {
     public struct RaycastHit
@@ -8,7 +8,6 @@ namespace UnityEngine
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
         public float distance { get; set; }
-        public Collider collider { get { return m_Collider; } }
         public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
     }
 }

@@ -14,13 +14,11 @@ namespace UnityEngine
     public class Light : Behaviour
     {
         public float intensity { get; set; } = 1f;
-        public Color color { get; set; } = Color.white;
     }
 
     public class GUITexture : Behaviour
     {
         public Color color { get; set; } = new Color(0.5f, 0.5f, 0.5f, 0.5f);
-        public Texture texture { get; set; }
     }
 
     public static class Gizmos

@@ -30,8 +30,6 @@ namespace UnityEngine
             fullScreen = fullscreen;
         }
 
-        public static void SetResolution(int width, int height, bool fullscreen) { SetResolution(width, height, fullscreen, 0); }
-
         internal static void Reset()
         {
             s_Width = 1024;

@@ -34,12 +34,6 @@ namespace UnityEngine
             if (x >= 0 && y >= 0 && x < width && y < height) m_Pixels[y * width + x] = color;
         }
 
-        public Color GetPixel(int x, int y)
-        {
-            return x >= 0 && y >= 0 && x < width && y < height ? m_Pixels[y * width + x] : Color.clear;
-        }
-
         public void Apply(bool updateMipmaps) { }
-        public void Apply() { }
     }
 }

@@ -8,7 +8,6 @@ namespace UnityEngine
 
         public static float deltaTime { get { return 1f / 30f; } }
         public static float time { get { return s_Time; } }
-        public static int frameCount { get { return Engine.s_FrameCount; } }
         public static float realtimeSinceStartup { get { return (float)s_Clock.Elapsed.TotalSeconds; } }
     }
 }

@@ -37,8 +37,6 @@ namespace UnityEngine
             set { m_LocalRotation = m_Parent != null ? Quaternion.Inverse(m_Parent.rotation) * value : value; }
         }
 
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-
         public Vector3 lossyScale
         {
             get { return m_Parent != null ? Vector3.Scale(m_Parent.lossyScale, m_LocalScale) : m_LocalScale; }
@@ -68,8 +66,6 @@ namespace UnityEngine
         }
 
         public Transform root { get { return m_Parent != null ? m_Parent.root : this; } }
-        public int childCount { get { return Children().Count; } }
-        public Transform GetChild(int index) { return Children()[index]; }
 
         static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 
@@ -87,7 +83,6 @@ namespace UnityEngine
         }
 
         public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-        public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
 
         public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 
@@ -97,11 +92,6 @@ namespace UnityEngine
             if (dir.sqrMagnitude > 1e-10f) rotation = Quaternion.LookRotation(dir, worldUp);
         }
 
-        public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-
-        public void Rotate(Vector3 eulerAngles) { m_LocalRotation = m_LocalRotation * Quaternion.Euler(eulerAngles); }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-
         public void RotateAround(Vector3 point, Vector3 axis, float angle)
         {
             Quaternion q = Quaternion.AngleAxis(angle, axis);
@@ -110,7 +100,6 @@ namespace UnityEngine
         }
 
         public void Translate(Vector3 translation) { position += TransformDirection(translation); }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
 
         public Transform Find(string name)
         {

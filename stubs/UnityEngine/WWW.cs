@@ -12,17 +12,14 @@ namespace UnityEngine
         private volatile bool m_Done;
         private readonly Task m_Task;
         private string m_Text = "", m_Error;
-        private byte[] m_Bytes = new byte[0];
 
         public string url { get; private set; }
         /// <summary>The request runs in the background from construction; asking for the result waits for it (at most the timeout),
         /// so frames, which run as fast as they can here, see a download finish by the next frame, deterministically.</summary>
         public bool isDone { get { Wait(); return m_Done; } }
-        public float progress { get { return isDone ? 1f : 0f; } }
         /// <summary>The body as UTF-8 text.</summary>
         public string text { get { Wait(); return m_Text; } }
         public string data { get { return text; } }
-        public byte[] bytes { get { Wait(); return m_Bytes; } }
         /// <summary>Null on success; the message on a failed connection, or e.g. "404 Not Found" on a non-2xx status.</summary>
         public string error { get { Wait(); return m_Error; } }
 
@@ -41,21 +38,15 @@ namespace UnityEngine
         {
             try
             {
-                System.Uri uri = new System.Uri(address);
-                if (uri.IsFile) m_Bytes = System.IO.File.ReadAllBytes(uri.LocalPath);
-                else
+                // A client per request, through HttpClient.DefaultProxy as it is now (HTTP_PROXY unless set
+                // otherwise), so a local server can stand in for the game's servers.
+                using (HttpClient client = new HttpClient(new HttpClientHandler { Proxy = HttpClient.DefaultProxy, UseProxy = true }) { Timeout = s_Timeout })
+                using (HttpResponseMessage response = await client.GetAsync(new System.Uri(address)).ConfigureAwait(false))
                 {
-                    // A client per request, through HttpClient.DefaultProxy as it is now (HTTP_PROXY unless set
-                    // otherwise), so a local server can stand in for the game's servers.
-                    using (HttpClient client = new HttpClient(new HttpClientHandler { Proxy = HttpClient.DefaultProxy, UseProxy = true }) { Timeout = s_Timeout })
-                    using (HttpResponseMessage response = await client.GetAsync(uri).ConfigureAwait(false))
-                    {
-                        m_Bytes = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-                        if (!response.IsSuccessStatusCode)
-                            m_Error = (int)response.StatusCode + " " + (string.IsNullOrEmpty(response.ReasonPhrase) ? response.StatusCode.ToString() : response.ReasonPhrase);
-                    }
+                    m_Text = Encoding.UTF8.GetString(await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false));
+                    if (!response.IsSuccessStatusCode)
+                        m_Error = (int)response.StatusCode + " " + (string.IsNullOrEmpty(response.ReasonPhrase) ? response.StatusCode.ToString() : response.ReasonPhrase);
                 }
-                m_Text = Encoding.UTF8.GetString(m_Bytes);
             }
             catch (System.Exception e)
             {
