@@ -81,15 +81,7 @@ public class GameRoutes
         List<string> lines = ReadLines("balance.txt").Select(l => l.Trim()).Where(l => l.Length > 0).ToList();
         int build;
         string buildId = lines.Count > 0 && int.TryParse(lines[0], out build) ? build.ToString() : "-1";
-        List<string> data = new List<string>();
-        foreach (string line in lines.Skip(1))
-        {
-            if (line.Contains(' ') || line.Contains('|') || line.Split('=').Length != 2)
-                Console.Error.WriteLine("balance.txt: skipping line the game cannot take: " + line);
-            else
-                data.Add(line);
-        }
-        string payload = buildId + "|" + string.Join("\n", data);
+        string payload = buildId + "|" + string.Join("\n", lines.Skip(1));
         return Md5Hex(r.Get("giid", "0") + "|" + payload + "|" + "GetPrefAsString") + " " + payload;
     }
 

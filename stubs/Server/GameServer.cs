@@ -17,7 +17,6 @@ public class GameServer
     TcpListener listener;
 
     public string DataDir { get; private set; }
-    public int Port { get; private set; }
 
     public GameServer(string dataDir)
     {
@@ -42,10 +41,9 @@ public class GameServer
     {
         listener = new TcpListener(IPAddress.Loopback, port);
         listener.Start();
-        Port = ((IPEndPoint)listener.LocalEndpoint).Port;
         TcpListener own = listener;
         Task.Run(() => AcceptLoop(own));
-        return Port;
+        return ((IPEndPoint)own.LocalEndpoint).Port;
     }
 
     public void Stop()
@@ -84,16 +82,14 @@ public class GameServer
                 int eol = head.IndexOf('\n');
                 ProxyRequest r = ProxyRequest.Parse(eol < 0 ? head : head.Substring(0, eol));
                 if (r == null)
-                    Send(stream, 400, "Bad Request", "bad request", true);
-                else if (r.Method != "GET" && r.Method != "HEAD")
-                    Send(stream, 405, "Method Not Allowed", "only GET", true);
+                    Send(stream, 400, "Bad Request", "bad request");
                 else
                 {
                     string body = routes.Handle(r);
                     if (body == null)
-                        Send(stream, 404, "Not Found", "not found", r.Method == "GET");
+                        Send(stream, 404, "Not Found", "not found");
                     else
-                        Send(stream, 200, "OK", body, r.Method == "GET");
+                        Send(stream, 200, "OK", body);
                 }
             }
             catch (Exception e)
@@ -123,7 +119,7 @@ public class GameServer
         return Encoding.UTF8.GetString(buf.ToArray());
     }
 
-    static void Send(Stream stream, int code, string reason, string body, bool withBody)
+    static void Send(Stream stream, int code, string reason, string body)
     {
         byte[] data = Encoding.UTF8.GetBytes(body);
         string head = "HTTP/1.1 " + code + " " + reason + "\r\n"
@@ -131,8 +127,7 @@ public class GameServer
             + "Content-Length: " + data.Length + "\r\n"
             + "Connection: close\r\n\r\n";
         stream.Write(Encoding.ASCII.GetBytes(head));
-        if (withBody)
-            stream.Write(data);
+        stream.Write(data);
         stream.Flush();
     }
 }

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 /// </summary>
 public class ProxyRequest
 {
-    public string Method = "";
     public string Path = "/";
     public string[] Segments = new string[0];
     public Dictionary<string, string> Query = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
@@ -21,7 +20,6 @@ public class ProxyRequest
         int first = line.IndexOf(' ');
         if (first < 0)
             return null;
-        r.Method = line.Substring(0, first).ToUpperInvariant();
         string target = line.Substring(first + 1);
         int last = target.LastIndexOf(' ');
         if (last >= 0 && target.Substring(last + 1).StartsWith("HTTP/", StringComparison.OrdinalIgnoreCase))
@@ -34,9 +32,6 @@ public class ProxyRequest
             int slash = target.IndexOfAny(new[] { '/', '?' }, scheme + 3);
             target = slash < 0 ? "/" : target.Substring(slash);
         }
-        int hash = target.IndexOf('#');
-        if (hash >= 0)
-            target = target.Substring(0, hash);
 
         int q = target.IndexOf('?');
         r.Path = Decode(q < 0 ? target : target.Substring(0, q), false);
