@@ -63,24 +63,15 @@ public static class GameScene {
 		return c;
 	}
 
-	static GameObject Surface(string name, Transform parent, float height) {
-		GameObject go = Kit.Make(name, parent);
-		go.transform.localPosition = new Vector3(0, height, 0);
-		Material m = Kit.Material(name);
-		m.mainTexture = Kit.Blank(name);
-		Kit.Add<Renderer>(go).material = m;
-		return go;
-	}
-
 	/// <summary>Day and night water with their skies, and the mountains around; returns the mountains' material.</summary>
 	static Material Water() {
 		WaterManager water = Kit.Add<WaterManager>(Kit.Make("Water"));
-		water.day = Surface("Day Water", water.transform, -1);
+		water.day = GameTemplates.Model(water.gameObject, "Day Water", -1);
 		Kit.Add<Waves>(water.day);
-		Kit.Add<Caustics>(Surface("Caustics", water.day.transform, 0.1f));
-		water.night = Surface("Night Water", water.transform, -1);
+		Kit.Add<Caustics>(GameTemplates.Model(water.day, "Caustics", 0.1f));
+		water.night = GameTemplates.Model(water.gameObject, "Night Water", -1);
 		Kit.Add<Waves>(water.night);
-		water.mountains = Surface("Mountains", water.transform, 0);
+		water.mountains = GameTemplates.Model(water.gameObject, "Mountains", 0);
 		water.daySky = Kit.Material("Day Sky");
 		water.nightSky = Kit.Material("Night Sky");
 		return water.mountains.renderer.material;

@@ -72,16 +72,13 @@ public static class GameScreens {
 		inquiry.slides = exposition;
 		Kit.Exclusive(Hud, menu, options, over, reminder, slide);
 
-		ModalDialogGUI dialog = Kit.Add<ModalDialogGUI>(Kit.Make("Modal Dialog"));
-		dialog.skin = skin;
-		dialog.messageSearchPath = new string[] { "ModalDialogGUI" };
+		Kit.EventSounds(Kit.ModalDialog(skin).gameObject, GameScene.Sounds, "OnClick");
 		Kit.Add<Letterbox>(Kit.Make("Letterbox")).skin = skin;
 
 		foreach (GUIComponentManager s in new GUIComponentManager[] { slides, Hud, menu, options, reminder, slide, tutorial }) {
 			Kit.EventSounds(s.gameObject, GameScene.Sounds, "OnClick");
 		}
 		Kit.EventSounds(over.gameObject, GameScene.Sounds, "OnClick", "OnWin", "OnLose");
-		Kit.EventSounds(dialog.gameObject, GameScene.Sounds, "OnClick");
 
 		// The reminder is the first screen (it alone opens the game menu); the rest wait to be opened.
 		foreach (GUIComponentManager s in new GUIComponentManager[] { Hud, menu, options, over, slide, tutorial, debug }) {

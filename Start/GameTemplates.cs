@@ -80,8 +80,9 @@ public static class GameTemplates {
 		return go;
 	}
 
-	/// <summary>A model child; its texture makes EntitySelectron throb it.</summary>
-	static GameObject Model(GameObject parent, string name, float height) {
+	/// <summary>A model child; its texture makes EntitySelectron throb it. The game scene's water
+	/// and mountains are made the same way.</summary>
+	public static GameObject Model(GameObject parent, string name, float height) {
 		GameObject go = Kit.Make(name, parent.transform);
 		go.transform.localPosition = new Vector3(0, height, 0);
 		Material m = Kit.Material(name);

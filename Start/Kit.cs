@@ -5,7 +5,7 @@ using UnityEngine;
 
 /// <summary>
 /// What the scene builders share: objects, data files as TextAssets, blank art and silent sounds,
-/// and screens (a GUIComponentManager with its GUIBehaviors).
+/// screens (a GUIComponentManager with its GUIBehaviors) and the modal dialog.
 /// </summary>
 public static class Kit {
 	static string dataDir;
@@ -129,10 +129,15 @@ public static class Kit {
 		return skin;
 	}
 
+	/// <summary>Properties over the base data; the chosen supplemental set comes through GameConfig.</summary>
+	public static void BaseProperties() {
+		Add<Properties>(Make("Properties")).baseProperties = Text("Properties.txt");
+	}
+
 	/// <summary>Properties and Messages over the base data; the chosen supplemental sets come
 	/// through GameConfig.</summary>
 	public static void PropertiesAndMessages() {
-		Add<Properties>(Make("Properties")).baseProperties = Text("Properties.txt");
+		BaseProperties();
 		Messages messages = Add<Messages>(Make("Messages"));
 		messages.baseMessages = Text("Messages.txt");
 		messages.vendorMessages = Text("Vendor.txt");
@@ -158,6 +163,14 @@ public static class Kit {
 		panel.layoutInfo.ySize = ySize;
 		panel.messageSearchPath = new string[] { typeof(T).Name };
 		return panel;
+	}
+
+	/// <summary>The modal dialog a scene's screens ask their questions in.</summary>
+	public static ModalDialogGUI ModalDialog(GUISkin skin) {
+		ModalDialogGUI modal = Add<ModalDialogGUI>(Make("Modal Dialog"));
+		modal.skin = skin;
+		modal.messageSearchPath = new string[] { "ModalDialogGUI" };
+		return modal;
 	}
 
 	/// <summary>The screens that hide each other when one opens.</summary>

@@ -68,10 +68,7 @@ public static class MenuScene {
 			screen.gameObject.SetActiveRecursively(false);
 		}
 
-		ModalDialogGUI modal = Kit.Add<ModalDialogGUI>(Kit.Make("Modal Dialog"));
-		modal.skin = skin;
-		modal.messageSearchPath = new string[] { "ModalDialogGUI" };
-		Kit.EventSounds(modal.gameObject, Sounds, "OnClick");
+		Kit.EventSounds(Kit.ModalDialog(skin).gameObject, Sounds, "OnClick");
 
 		SplashScreen splash = Kit.Add<SplashScreen>(Kit.Make("Splash"));
 		splash.splashImage = Kit.Blank("splash");

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public static class PostRollScene {
 	public static void Build() {
-		Kit.Add<Properties>(Kit.Make("Properties")).baseProperties = Kit.Text("Properties.txt");
+		Kit.BaseProperties();
 		Kit.Add<VersionCheck>(Kit.Make("VersionCheck"));
 		PostRoll postRoll = Kit.Add<PostRoll>(Kit.Make("PostRoll"));
 		postRoll.skin = Kit.Skin("Post Roll Skin");
