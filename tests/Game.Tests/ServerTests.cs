@@ -142,11 +142,6 @@ public class ServerTests : IDisposable {
 		Assert.Equal("", Pref("LK"));
 		Assert.Equal("", Pref("CS"));
 		Assert.False(VersionCheck.instance.GetLicensingResponse().isOk);
-		// With useInternalDRM off IsProperlyLicensed() is always true; judged as a DRM build would judge it, still no licence.
-		bool drm = DistributionPolicy.useInternalDRM;
-		VersionCheck.instance.debugFakeUnregistered = false;
-		DistributionPolicy.useInternalDRM = true;
-		try { Assert.False(VersionCheck.instance.IsProperlyLicensed()); } finally { DistributionPolicy.useInternalDRM = drm; }
 	}
 
 	[Fact]

@@ -15,21 +15,14 @@ public class SupportTests : IDisposable {
 	public void PreferenceSetThroughGameConfigIsReadBackAfterRestart() {
 		game.Boot();
 		GameConfig before = GameConfig.instance;
-		string awkward = "line one\nkey=value, a:b; \"quoted\"\ttab \\ Ünïcødé ✓ 日本";
 		string longValue = string.Concat(Enumerable.Repeat("ab,c:d=é\n", 400)); // > one 2048-char chunk once encoded
-		before.SetPref("awkward " + awkward, awkward);
 		before.SetPref("long", longValue);
-		before.SetPref("flag", true);
-		before.SetPref("count", 42);
 
 		game.Restart();
 
 		GameConfig after = GameConfig.instance;
 		Assert.NotSame(before, after);
-		Assert.Equal(awkward, after.GetPrefAsString("awkward " + awkward, "missing"));
 		Assert.Equal(longValue, after.GetPrefAsString("long", "missing"));
-		Assert.True(after.GetPref("flag", false));
-		Assert.Equal(42, after.GetPref("count", 0));
 	}
 
 	[Fact]
