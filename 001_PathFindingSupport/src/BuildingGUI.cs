@@ -305,9 +305,12 @@ public partial class BuildingGUI : GUIBehavior {
         chosenBuildingType = index;
         showBuildingCancelButton = showCancelButton;
         // A copy that was never placed is not needed any more.
-        for (GameObject g = placing != null && !placing.gameObject.active ? placing.gameObject : null; g != null;
-             g = ((RTSBuilding) g.GetComponent(typeof(RTSBuilding))).upgrade) {
-            Destroy(g);
+        if (placing != null && !placing.gameObject.active) {
+            GameObject g = placing.gameObject;
+            while (g != null) {
+                Destroy(g);
+                g = ((RTSBuilding) g.GetComponent(typeof(RTSBuilding))).upgrade;
+            }
         }
         placing = null;
         building = index >= 0 ? buildingMenuItems[index].building : null;
