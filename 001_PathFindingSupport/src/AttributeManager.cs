@@ -55,10 +55,16 @@ public class AttributeManager : MonoBehaviour {
             string[] neededAttributeNames = GetNeededAttributeNames();
             foreach (string attrName in neededAttributeNames) {
                 // Looks up "propertiesKey.Name" first, then the bare name, then 0. For example,
-                // key "Tower" and name "Damage" tries "Tower.Damage", then "Damage". An
-                // unparseable name throws here, unlike the guarded parse above.
+                // key "Tower" and name "Damage" tries "Tower.Damage", then "Damage". A name that
+                // fails to parse was logged by the getter and is skipped here.
+                Attr attr;
+                try {
+                    attr = (Attr) Enum.Parse(typeof (Attr), attrName, true);
+                } catch {
+                    continue;
+                }
                 s_attributes.Initialize(
-                    (Attr) Enum.Parse(typeof (Attr), attrName, true),
+                    attr,
                     Properties.instance.Get(
                         propertiesKey + "." + attrName.ToString(),
                         Properties.instance.Get(attrName.ToString(), 0.0f)

@@ -151,7 +151,7 @@ public class BuildingPlacementCursor : RTSCursor {
 					EnableSphere();
 					// The MouseUp check keeps the same click from also being handled as its
 					// release.
-					if (Input.GetMouseButtonDown(0) && Event.current.type != EventType.MouseUp) {
+					if (Input.GetMouseButtonDown(0) && (Event.current == null || Event.current.type != EventType.MouseUp)) {
 						Player.instance.SpendGold(building.attributes.Value(Attr.Cost));
 						building.Place(cubePos);
 						gui.ResetBuilding();
@@ -160,7 +160,7 @@ public class BuildingPlacementCursor : RTSCursor {
 				} else {
 					DisableSphere();
 					actualCube.renderer.material.color = badColor;
-					if (Input.GetMouseButtonDown(0) && Event.current.type != EventType.MouseUp) {
+					if (Input.GetMouseButtonDown(0) && (Event.current == null || Event.current.type != EventType.MouseUp)) {
 						// Clicking an invalid spot cancels placement.
 						gui.SetBuilding(-1, false);
 					}
@@ -168,7 +168,7 @@ public class BuildingPlacementCursor : RTSCursor {
 			} else {
 				DisableSphere();
 				actualCube.renderer.material.color = badColor;
-				if (Input.GetMouseButtonDown(0) && Event.current.type != EventType.MouseUp) {
+				if (Input.GetMouseButtonDown(0) && (Event.current == null || Event.current.type != EventType.MouseUp)) {
 					gui.SetBuilding(-1, false);
 				}
 			}

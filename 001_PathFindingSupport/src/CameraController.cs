@@ -136,7 +136,7 @@ public class CameraController : MonoBehaviour {
 	int orientation = 0;
 	public int Orientation
 	{
-		get { return Mathf.Abs(orientation % 4); }
+		get { return ((orientation % 4) + 4) % 4; }
 	}
 	public float rotationTime = 1f;
 	protected IEnumerator RotateDefaultTarget(float angle)

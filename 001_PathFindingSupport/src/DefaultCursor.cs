@@ -19,7 +19,7 @@ public class DefaultCursor : RTSCursor {
 		if (!isActive) return;
 		// Each click clears the selection before selecting; clicking empty ground therefore
 		// deselects.
-		if (Input.GetMouseButtonDown(0) && Event.current.type != EventType.MouseUp) {
+		if (Input.GetMouseButtonDown(0) && (Event.current == null || Event.current.type != EventType.MouseUp)) {
 			RaycastHit r;
 			if (InputHelper.RaycastAgainstEntities(out r)) {
 				SelectionManager.instance.ClearSelection();

@@ -83,9 +83,15 @@ public class FogSpell : Spell {
 		base.OnPostEnd();
 	}
 
+	/// <summary>
+	/// Ends the fog as the base Abort does, then lifts it as OnPostEnd would have.
+	/// </summary>
 	public override void Abort () {
 		isFogCasting = false;
+		State = SpellState.Fizzle;
 		RemoveEnchantments();
+		RenderSettings.fog = false;
+		RenderSettings.fogDensity = 0;
 	}
 
 	private void OnTriggerEnter(Collider c) {

@@ -63,6 +63,7 @@ public class GUIComponentManager : MonoBehaviour {
 			// perform optimized two-pass layout?
 			if(doTwoPassLayouting) {
 				// INITIAL PASS -- PLACE THINGS IN THE GRID.
+				grid = new GUIBehavior[5,3];
 				foreach(GUIBehavior b in components) {
 					b.layoutInfo.UpdateLayoutRect();
 					grid[(int)b.layoutInfo.verticalAlignment, (int)b.layoutInfo.horizontalAlignment] = b;

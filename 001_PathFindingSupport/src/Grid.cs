@@ -107,13 +107,17 @@ public class Grid {
 			}
 		} else {
 			// Non-strict lookups clamp to the bounds, so an off-map position maps to the nearest
-			// edge cell. A position exactly on max still yields index -1 from GetIndex.
+			// edge cell; a position on max divides to the size, which is clamped to the last cell.
 			pos.x = Mathf.Min(Mathf.Max(pos.x, min.x), max.x);
 			pos.z = Mathf.Min(Mathf.Max(pos.z, min.z), max.z);
 		}
 		Vector3 translated = pos - min;
 		int x = (int)(translated.x / nodeSize.x),
 			y = (int)(translated.z / nodeSize.z);
+		if (!strict) {
+			x = Mathf.Min(x, xSize - 1);
+			y = Mathf.Min(y, ySize - 1);
+		}
 		return GetIndex(x, y);
 	}
 

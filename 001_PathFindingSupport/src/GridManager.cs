@@ -322,6 +322,8 @@ public class GridManager : MonoBehaviour {
 
 	protected void ResetGrid() {
 		gridTmp = null;
+		// The static grid would otherwise still be the old one while the definition is parsed again.
+		s_Grid = null;
 		rtsNodes = new Dictionary<Node, RTSNode>();
 		hasParsedGridDef = false;
 		Start();

@@ -55,7 +55,7 @@ public class MultitargetSpellCursor : SpellCursor {
           SetMode(SpellCursorMode.Good);
           // Skips clicks an IMGUI control already used this frame, so pressing a GUI button does
           // not also cast.
-          if (Input.GetMouseButtonDown(0) && (Event.current.type != EventType.used)) {
+          if (Input.GetMouseButtonDown(0) && (Event.current == null || Event.current.type != EventType.used)) {
             gui.CastAgainstMany(validTargets);
           }
         }

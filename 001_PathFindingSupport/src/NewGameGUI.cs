@@ -247,7 +247,7 @@ public class NewGameGUI : GUIBehavior {
 						// Submodes are keyed by displayOrder; duplicate orders keep only the last
 						// one, which then appears once.
 						for(int i=0;i<gmd.subModes.Length;i++) modeSorter[gmd.subModes[i].displayOrder] = gmd.subModes[i];
-						int[]	sortedKeys = new int[gmd.subModes.Length];
+						int[]	sortedKeys = new int[modeSorter.Count];
 						modeSorter.Keys.CopyTo(sortedKeys,0);
 						System.Array.Sort(sortedKeys);
 						foreach(int dispOrder in sortedKeys) {

@@ -34,9 +34,9 @@ public class OptionalLight : MonoBehaviour
 	public void Update()
 	{
 		// Disable it going forward if the framerate drops below 10fps.
-		light.enabled = GameConfig.instance.GetPref("l", true); 
-		// About one frame in five passes the random test, and every frame starts again from the
-		// preference value.
+		light.enabled = GameConfig.instance.GetPref("l", true) && !autoDisabled; 
+		// About one frame in five passes the random test; an auto-disabled light stays off until
+		// the frame rate is back at 20.
 		if (light.enabled && GameConfig.instance.GetFrameRate() < 10.0f && Random.Range(0.0f, 1.0f) >= 0.8f) {
 			autoDisabled = true;
 			light.enabled = false;

@@ -57,8 +57,8 @@ public class OptionsGUI : GUIBehavior
 			}
 		}
     
-    // If no entry equals the current selection, j ends at the list length and the grid shows no
-    // row as chosen.
+    // If no entry equals the current selection, j ends at the list length, the grid shows no
+    // row as chosen and, until a row is chosen, the current selection is kept.
     int j = 0;
     for (j = 0; j < resolutionTmp.Length; j++) {
       if (ResolutionsAreEqual(currentSelection, labels[j])) {
@@ -72,7 +72,7 @@ public class OptionsGUI : GUIBehavior
     if (Application.isEditor) {
       return MachineCapabilities.CurrentResolution;
     }
-    return labels[j];
+    return j < labels.Count ? labels[j] : currentSelection;
   }
   
 	private void DoOptionsGUI() {

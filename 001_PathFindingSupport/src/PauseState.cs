@@ -42,7 +42,9 @@ public class PauseState : MonoBehaviour {
 		return isMetaPaused;
 	}
 	public static void SetPaused(bool p) {
+		wasPaused = IsPaused();
 		isPaused = p;
+		UpdatePauseTime();
 		DoCallbacks();
 	}
 	public static void SetMetaPaused(bool p) {

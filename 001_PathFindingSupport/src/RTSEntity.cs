@@ -74,7 +74,7 @@ public abstract class RTSEntity : AttributedBehaviour, Caster {
             Player.instance.AddKill(attributes.Value(Attr.Points), attributes.Value(Attr.Gold));
             TransientLabel tl =
                 (TransientLabel)
-                Instantiate(goldLabelTemplate, targetingNode.transform.position, Quaternion.identity);
+                Instantiate(goldLabelTemplate, GetTargetingNode().transform.position, Quaternion.identity);
             tl.text = "+" + attributes.Value(Attr.Gold);
         }
     }
@@ -354,7 +354,7 @@ public abstract class RTSEntity : AttributedBehaviour, Caster {
     // handy function for GUI label custom layout
     public static string CostLabel(RTSEntity t) {
         if (t == null) { // check for obsolete prefabs
-            return t.GetMsg("NA");
+            return Messages.instance.Get("NA", new string[0]);
         }
         else {
             return t.attributes.Value(Attr.Cost).ToString();

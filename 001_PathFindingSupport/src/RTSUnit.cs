@@ -113,6 +113,7 @@ public class RTSUnit : RTSEntity
 		if (isDummy && !isNotObstructor) {
 			// We need to try to become an obstructor.
 			GridManager.grid.GetNodeForPos(transform.position).AddActor(this);
+			lastPositionOnGrid = transform.position;
 		}
 	}
 

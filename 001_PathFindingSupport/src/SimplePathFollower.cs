@@ -68,13 +68,13 @@ public class SimplePathFollower : Navigator {
 			// The delegate is built once and reused; a result is accepted only while waiting or
 			// with no path held, otherwise a stale request is dropped.
 			pfd = delegate(NavPath np) {
-				if (state == 1 || path == null) {
-					lock(this) {
+				lock(this) {
+					if (state == 1 || path == null) {
 						path = np;
 						state = 2;
+					} else {
+						Debug.LogWarning(name+": Uh, state has changed out from under us.  Now is: "+state);
 					}
-				} else {
-					Debug.LogWarning(name+": Uh, state has changed out from under us.  Now is: "+state);
 				}
 			};
 		}
@@ -122,13 +122,15 @@ public class SimplePathFollower : Navigator {
 				startPathNode = pathFinder.Grid.GetNodeForPos(prevStartPos);
 			}
 
-			lock (this) {
-				path = null;
-				state = 1;
-			}
 			// Each frame in state 0 queues a new request, so paths are recomputed continuously as
-			// the unit moves.
-			PathFinderService.instance.AddWork(startPathNode.Index, targetPathNode.Index, GetPathFinderDelegate(tNode));
+			// the unit moves; until the unit has a target there is nothing to ask for.
+			if (targetPathNode != null) {
+				lock (this) {
+					path = null;
+					state = 1;
+				}
+				PathFinderService.instance.AddWork(startPathNode.Index, targetPathNode.Index, GetPathFinderDelegate(tNode));
+			}
 		}
 
 		if (debugPathfinding) {

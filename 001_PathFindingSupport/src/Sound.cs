@@ -142,9 +142,13 @@ public class Sound
         polyphony = nextPolyphony;  
         nextPolyphony = 0;
         // Bump up the volume for each instance, but cap it off rather sanely...
-        float volume = baseVolume + ((polyphony <= maxPolyphony ? polyphony : maxPolyphony) * 0.02f);
+        float volume = baseVolume + ((polyphony <= maxPolyphony ? polyphony : maxPolyphony) * polyphonyIncrement);
 
-		
+        // A stop request (StopSound) ends the sound before this frame's starts are looked at.
+        if (stopRequested)
+        {
+            Stop();
+        }
 
         // Music that is marked to start is restarted whenever it finishes, without waiting for a
         // request, and never chains.

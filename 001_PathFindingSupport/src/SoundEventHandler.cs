@@ -47,6 +47,8 @@ public class SoundEventHandler : MonoBehaviour
 				if (sed.sound != null && sed.repeatDelay <= 0 && !sed.continuous) {
 					sed.repeatDelay = sed.sound.length;
 				}
+				// As if last played a whole delay ago, so the first event plays at once.
+				sed.lastPlayedAt = -sed.repeatDelay;
 				
 				if (sed.stopEventName != null)
 				{
@@ -76,8 +78,7 @@ public class SoundEventHandler : MonoBehaviour
 			// registers sounds under their clip names.
 			if (soundMap[evt.eventType].soundName != "")
 			{
-				// With lastPlayedAt at 0 and repeatDelay at 0.8, the first play can happen once
-				// Time.time reaches 0.8.
+				// With repeatDelay at 0.8, a play can happen again once 0.8 s have passed.
 				if (Time.time >= (soundMap[evt.eventType].lastPlayedAt + soundMap[evt.eventType].repeatDelay) ) {
 					soundMap[evt.eventType].lastPlayedAt = Time.time;
 					SoundFactory.instance.StartSound(soundMap[evt.eventType].soundName, transform.position);

@@ -72,7 +72,7 @@ public class Spell : AttributedBehaviour {
     /// A virtual function invoked when casting begins.
     public virtual void OnCast() { }
 
-    /// A virtual function invoked when casting ends.
+    /// A virtual function invoked when casting ends and the spell goes on (not when it fizzles).
     /// This function can perform any kind of cleanup.
     public virtual void OnCastEnd() { }
 
@@ -244,14 +244,18 @@ public class Spell : AttributedBehaviour {
         targetEntity = t;
         if ( IsTargetValid( t ) )
         {
-            // Parenting to the targeting node makes the spell and its effects follow the target.
-            transform.parent = t.GetTargetingNode().transform;
-            transform.localPosition = Vector3.zero;
+            // Parenting to the targeting node makes the spell and its effects follow the target. A
+            // spell that targets nothing (TargetMask 0) is cast with a null target.
+            if ( t != null )
+            {
+                transform.parent = t.GetTargetingNode().transform;
+                transform.localPosition = Vector3.zero;
+            }
 
             State = SpellState.Casting;
             // State is set to Casting first because AddEnchantment ignores targets once the spell
             // is in Post, Fizzle or Done.
-            AddEnchantment( targetEntity );
+            if ( t != null ) AddEnchantment( targetEntity );
         }
         else
         {
@@ -371,10 +375,11 @@ public class Spell : AttributedBehaviour {
     /// Immediately transitions to Fizzle state and starts a reset.
     public virtual void Abort()
     {
-        // Enchantments are removed here as well as on leaving Fizzle; RemoveEnchantments goes over
-        // what is left in targets, so a second call does nothing extra.
-        RemoveEnchantments();
+        // The state changes first, so leaving Ongoing still finds the targets to take the
+        // modifiers off. Enchantments are removed here as well as on leaving Fizzle;
+        // RemoveEnchantments goes over what is left in targets, so a second call does nothing extra.
         State = SpellState.Fizzle;
+        RemoveEnchantments();
     }
 
     /// Provides access to the target of the spell.
@@ -468,7 +473,8 @@ public class Spell : AttributedBehaviour {
                 {
                     case SpellState.Casting:
                         DetachAndKillEffect( castingEffect );
-                        OnCastEnd();
+                        // An aborted or failed cast does not complete (a teleport does not happen).
+                        if ( value != SpellState.Fizzle ) OnCastEnd();
                         break;
 
                     case SpellState.Ongoing:

@@ -213,8 +213,9 @@ public class SpellCursor : RTSCursor {
 	      }
 	    }
 	    else {
-	      // Unlike the other branches, y is not zeroed here.
-	      transform.position = floorHit.point;
+	      Vector3 newPos = floorHit.point;
+	      newPos.y = 0;
+	      transform.position = newPos;
 	      SetMode(SpellCursorMode.Bad);
 	      if ((Event.current != null) && (Event.current.type == EventType.MouseDown) && Input.GetMouseButton(0)) {
 		gui.SetSpell(null, null);

@@ -266,8 +266,9 @@ public class MostNeighborsInRange : TargetingAlgorithm
 	/// An implementation of the virtual function found in BTargetMode.
 	public override void SelectTargets( RTSTower tower, List<RTSEntity> potentialTargets, List<RTSEntity> targets, Damage dmgType, int n, bool lockTargets, string prohibitedEnchantmentClass )
     {
-		// Resetting the target list is in our default behavior, since selectTargets is being called every cycle.
-		targets.Clear();
+		// First translate old targeting list via locking logic, if enabled; without locking the
+		// target list is reset, since selectTargets is being called every cycle.
+		DoTargetLocking( potentialTargets, targets, dmgType, n, lockTargets, prohibitedEnchantmentClass );
 
 		int num_potential_targets = potentialTargets.Count;
 		
@@ -284,7 +285,7 @@ public class MostNeighborsInRange : TargetingAlgorithm
 			// We’ll want to sort all of our targets based on the value in NeighborArray.
 			
 			// Find most suited candidates, for number of targets desired, whether already locked, or virgins.
-			for( int candidate = 0; candidate < n; candidate++ )
+			for( int candidate = 0; candidate < n && targets.Count < n; candidate++ )
 			{
 				RTSUnit bestContender = null;
 				

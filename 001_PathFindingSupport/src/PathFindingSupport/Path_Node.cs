@@ -183,14 +183,14 @@ namespace PathFindingSupport {
 		
 		/// <summary>
 		/// Equal F falls back to comparing hash codes, so different nodes with the same F can both
-		/// stay in the tree set. Subtracting the hashes can overflow and flip the sign.
+		/// stay in the tree set.
 		/// </summary>
 		public int CompareTo(object otherObj) {
 			PathNodeHeuristics	h	= (PathNodeHeuristics) otherObj;
 			float				f	= F - h.F;
 			
 			if (f == 0) {
-				int				ret	= this.GetHashCode() - h.GetHashCode();
+				int				ret	= this.GetHashCode().CompareTo(h.GetHashCode());
 				if (ret == 0) { return 0; }
 				if (ret < 0) { return -1; }
 				return 1;
@@ -287,14 +287,14 @@ namespace PathFindingSupport {
 		}
 		
 		public PathNode GetNodeForPos(Vector3 pos) {
-			// The position is clamped to the grid bounds. A position on the max edge still divides
-			// to width or height, which is past the last node and returns null.
+			// The position is clamped to the grid bounds. A position on the max edge divides to
+			// width or height, which is clamped to the last node.
 			pos.x	= Mathf.Min(Mathf.Max(pos.x, mMin.x), mMax.x);
 			pos.z	= Mathf.Min(Mathf.Max(pos.z, mMin.z), mMax.z);
 			
 			Vector3	shift = pos - mMin;
-			int		x = (int)(shift.x / mNodeSize.x);
-			int		z = (int)(shift.z / mNodeSize.z);
+			int		x = Mathf.Min((int)(shift.x / mNodeSize.x), mWidth - 1);
+			int		z = Mathf.Min((int)(shift.z / mNodeSize.z), mHeight - 1);
 			
 			return this[x, z];
 		}
