@@ -72,6 +72,11 @@ public class GameplayTests : IDisposable {
 		Assert.DoesNotContain("4:1", cells);
 		Assert.DoesNotContain("4:0", cells);
 
+		// A point past the far corner belongs to the corner cell in both grids.
+		Vector3 beyond = Cell(9, 2) + new Vector3(50, 0, 50);
+		Assert.Same(GridManager.grid.GetNode(9, 2), GridManager.grid.GetNodeForPos(beyond));
+		Assert.Same(finder.Grid[9, 2], finder.Grid.GetNodeForPos(beyond));
+
 		// A wall where the gap was, put up as the grid's preset buildings are.
 		RTSBuilding wall = RTSBuilding.InstantiateFromTemplate(PrefabProvider.instance.prefabSet["Wall"].GetComponent<RTSBuilding>(), null);
 		wall.Place(Cell(4, 2));
@@ -167,6 +172,59 @@ public class GameplayTests : IDisposable {
 		game.Until(delegate { return UnityEngine.Object.FindObjectOfType(typeof(FogSpell)) == null; }, 600);
 		Assert.True(creep.IsAlive());
 		Assert.Equal(rate, creep.attributes.ValueAsFloat(Attr.MovementRate));
+
+		// Aborted while ongoing, a spell takes its modifiers back, and the fog lifts.
+		float cold = creep.attributes.ValueAsFloat(Attr.ResistCold);
+		Spell weaken = Spell.CastFromTemplate(Player, GameTemplates.Weaken, creep, false);
+		game.Until(delegate { return weaken.State == SpellState.Ongoing; }, 300);
+		Assert.Equal(0f, creep.attributes.ValueAsFloat(Attr.ResistCold));
+		weaken.Abort();
+		Assert.Equal(cold, creep.attributes.ValueAsFloat(Attr.ResistCold));
+
+		Assert.Equal("", game.Do("click Fog icon"));
+		FogSpell fog = null;
+		game.Until(delegate { fog = (FogSpell) UnityEngine.Object.FindObjectOfType(typeof(FogSpell)); return fog != null && fog.State == SpellState.Ongoing; }, 300);
+		game.Do("frames 1");
+		Assert.True(RenderSettings.fog);
+		fog.Abort();
+		Assert.Equal(rate, creep.attributes.ValueAsFloat(Attr.MovementRate));
+		Assert.False(RenderSettings.fog);
+		game.Until(delegate { return UnityEngine.Object.FindObjectOfType(typeof(FogSpell)) == null; }, 30);
+		Assert.Equal(rate, creep.attributes.ValueAsFloat(Attr.MovementRate));
+	}
+
+	[Fact]
+	public void MostNeighborsTowerKeepsItsLockedTarget() {
+		Play(Corridor + "building 5:2 LightningTower true\n", "Orc.MovementRate=3; LightningTower.Targets=1; LightningTower.Damage=0");
+		game.Do("key space");
+		RTSTower tower = (RTSTower) GridManager.grid.GetNode(5, 2).GetBuilding().GetComponent(typeof(RTSTower));
+		Aim(Cell(5, 2));
+		game.Do("press");
+		game.Do("key 5");
+		Assert.Equal(4, tower.chosenAlgorithm);
+		Assert.True(tower.lockTargets);
+
+		// The leading orc is locked alone; the ones behind it, with more neighbours, then come in range.
+		game.Until(delegate { return tower.GetTargets().Count > 0; }, 600);
+		RTSEntity locked = tower.GetTargets()[0];
+		game.Until(delegate { return tower.potentialTargets.Any(e => e.GetNumNeighbors() > locked.GetNumNeighbors()); }, 300);
+		game.Do("frames 45");
+		Assert.Equal(new RTSEntity[] { locked }, tower.GetTargets());
+	}
+
+	[Fact]
+	public void LightSwitchedOffAtALowFrameRateStaysOffUntilItRecovers() {
+		Play(Corridor + "prop 2:0 0 Lamp\n", "");
+		Light lamp = ((OptionalLight) UnityEngine.Object.FindObjectOfType(typeof(OptionalLight))).light;
+		bool off = false;
+		// The frame rate reads 0 until half a second has been measured.
+		while (GameConfig.instance.GetFrameRate() < 10) {
+			if (off) Assert.False(lamp.enabled);
+			off = !lamp.enabled;
+			game.Do("frames 1");
+		}
+		Assert.True(off);
+		Assert.True(lamp.enabled);
 	}
 
 	[Fact]
@@ -200,6 +258,9 @@ public class GameplayTests : IDisposable {
 		Assert.True(Playing("game music"));
 		game.Do("key space");
 		game.Until(delegate { return Playing("fire"); }, 600);
+		SoundFactory.instance.StopSound("fire", Vector3.zero);
+		game.Do("frames 1");
+		Assert.False(Playing("fire"));
 
 		GameConfig.instance.SetPref("pm", false);
 		Assert.False(Playing("game music"));

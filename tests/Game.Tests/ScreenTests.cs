@@ -101,6 +101,7 @@ public class ScreenTests : IDisposable {
 		game.Do("frames 30");
 		Assert.Equal(before, Creeps());
 		game.Do("key p");
+		Assert.True(PauseState.PauseTime() >= 1f);
 		game.Do("frames 30");
 		Assert.NotEqual(before, Creeps());
 	}
