@@ -84,14 +84,12 @@ public class FogSpell : Spell {
 	}
 
 	/// <summary>
-	/// Ends the fog as the base Abort does, then lifts it as OnPostEnd would have.
+	/// Ends the fog as the base Abort does, then lifts it as the end of its post phase does.
 	/// </summary>
 	public override void Abort () {
 		isFogCasting = false;
-		State = SpellState.Fizzle;
-		RemoveEnchantments();
-		RenderSettings.fog = false;
-		RenderSettings.fogDensity = 0;
+		base.Abort();
+		OnPostEnd();
 	}
 
 	private void OnTriggerEnter(Collider c) {
