@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 8: the gameplay jobs, played in the start's game scene on small grids given to GridManager
+/// Gameplay, played in the start's game scene on small grids given to GridManager
 /// as the menu would choose them, the player acting through the console.
 /// </summary>
 public class GameplayTests : IDisposable {

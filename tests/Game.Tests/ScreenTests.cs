@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 6: the screens of the start's scenes, driven through the console as a player would.
+/// The screens of the start's scenes, driven through the console as a player would.
 /// </summary>
 public class ScreenTests : IDisposable {
 	readonly TestGame game = new TestGame();

@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 7: the game's server jobs (update, news, balance data, licence) played against the stand-in server on a free port.</summary>
+/// <summary>The game's server requests (update, news, balance data, licence) played against the stand-in server on a free port.</summary>
 public class ServerTests : IDisposable {
 	readonly TestGame game = new TestGame();
 	readonly IWebProxy previousProxy = HttpClient.DefaultProxy;

@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Issue 5: the support classes, through the callers the program joins them to.</summary>
+/// <summary>The support classes, through the callers the program joins them to.</summary>
 public class SupportTests : IDisposable {
 	readonly TestGame game = new TestGame();
 
