@@ -5,9 +5,8 @@
  * PreconfiguredAttributeSets set some numbers explicitly, so the integer value of a member matters
  * wherever it is stored, masked or used as an index. Each delegate reports one kind of event in a
  * single call: an attribute change, a grid cell opening or closing, a pause state change or a
- * finished path request. The pathfinding namespace at the bottom only declares an open list and a
- * path cache for other classes to implement, and the using directive at the top brings those
- * contracts into scope for the whole file.
+ * finished path request. The using directive at the top brings the pathfinding namespace, which
+ * declares the NavPath that PathFinderDelegate reports, into scope for the whole file.
  */
 using System;
 using System.Collections.Generic;
@@ -57,7 +56,7 @@ public enum Capability {
 
 /** 
  * TowerDelegate
- * Strictly private callback interface for IPlaceables delegated by parent tower
+ * Strictly private callback interface for components delegated by parent tower
  */
 public interface TowerDelegate {
     /** Callback making it possible for parent Tower to specify entities that need custom start()
@@ -173,7 +172,7 @@ public enum Attr {
 }
 
 /**
- * \brief Attribute events signifying the state change in the property fieldsof the Attribute class
+ * \brief Attribute events signifying the state change in the property fieldsof the AttributeInstance class
  */
 public enum AttributeEvent { 
     /// <summary>
@@ -187,7 +186,7 @@ public enum AttributeEvent {
 
 /**
  * \brief 
- * Specialized callback used by the RTSEntityAttributes class to report Attribute state information
+ * Specialized callback used by the Attributes class to report Attribute state information
  */
 public delegate void AttributeCallback (AttributeEvent ae);
 
@@ -220,7 +219,7 @@ public enum Damage {
 }
 
 /**
- * \brief List of Counters that can be queried from Debug class
+ * \brief List of Counters that can be queried from Journal class
  */
 public enum Counter {
     /// <summary>
@@ -299,7 +298,7 @@ public interface Target {
 }
 
 /**
- * \brief Possible types of targets - sum of these provides a mask used in TargetPool for filtering
+ * \brief Possible types of targets - sum of these provides a mask for filtering
  */
 public enum TargetType {
     /// <summary>
@@ -345,7 +344,7 @@ public enum VerticalAlignment {
 
 /**
  * \brief Horizontal alignment constants
- * HAlign is used in conjunction with the VAlign in order to formulate control's initial position
+ * HorizontalAlignment is used in conjunction with the VerticalAlignment in order to formulate control's initial position
  */
 [Serializable]
 public enum HorizontalAlignment {
@@ -364,7 +363,7 @@ public enum HorizontalAlignment {
 public delegate void GridCallback (bool isOpening, Vector3 pos);
 
 /**
-* \brief Type of callback that can respond to debugging utility class requests for value changes
+* \brief Type of callback that is told the user and meta pause states whenever either is set
 */
 public delegate void PauseCallback (bool userPauseState, bool metaPauseState);
 
@@ -451,7 +450,7 @@ public enum OS {
 
 /**
  * \brief 
- * Lifecycle state of the SpellEngine components
+ * Lifecycle state of the Spell components
  */
 public enum SpellState {
     /// <summary>

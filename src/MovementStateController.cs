@@ -63,7 +63,7 @@ public class MovementStateController : MonoBehaviour
 					return;
 				}
 				
-				// We're past the first check, so not necessarily paused.
+				// We're past the first check, so necessarily not paused.
 				if (!animationController.enabled) {
 					animationController.enabled = true;
 				}

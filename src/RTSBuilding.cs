@@ -225,7 +225,7 @@ public class RTSBuilding : RTSEntity {
 
 	/// <summary>
 	/// Assigns the placement x point, and y point 
-	/// for loops over every grid at, above and below, left and right of the placement point.
+	/// for loops over every grid cell the mask covers, right of and below the placement point.
 	/// if the placement mask is true, then sets the node building to this building.
 	/// </summary>
 	/// <param name="x">The x coordinate.</param>

@@ -123,7 +123,7 @@ public abstract class RTSEntity : AttributedBehaviour, Caster {
         return can;
     }
 
-    // determines if dmgType does full damage to this entity.
+    // determines if dmgType does no damage to this entity.
     public bool IsImmuneTo(Damage dmgType) {
         Attr attr = Attr.ResistPhysical;
         switch (dmgType) {
@@ -147,7 +147,7 @@ public abstract class RTSEntity : AttributedBehaviour, Caster {
         return Mathf.Approximately(1f,attributes.ValueAsFloat(attr));
     }
 
-    // determines if dmgType does any damage to this entity.
+    // determines if dmgType does reduced damage to this entity.
     public bool IsResistantTo(Damage dmgType) {
         Attr attr = Attr.ResistPhysical;
         switch (dmgType) {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-/// A testing script for spells.
+/// The base class for spells.
 public class Spell : AttributedBehaviour {
 
     public string messageKey;

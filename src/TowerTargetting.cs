@@ -1,8 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-/// This storage class associates a unit, an enemy, with its navigation values.
-/// This prevents the need to run the Dijkstra function for every object once.
+/// This storage class wraps a unit, an enemy, so a List can sort units by movement rate.
+/// The movement rate is read again on every comparison.
 public struct SpeedComparator : System.IComparable
 {
 	public RTSEntity unit;
@@ -13,7 +13,7 @@ public struct SpeedComparator : System.IComparable
 	}
 	
 	/// An override on the default comparator provided in the generic List class.
-	/// Utilizes the RTSEnemy unit’s navigation score, as computed in Dijkstra’s Algorithm, to compare with the following:
+	/// Utilizes the unit’s movement rate to compare with the following:
 	/// other.
 	public int CompareTo(System.Object otherObj)
 	{
@@ -35,14 +35,14 @@ public struct SpeedComparator : System.IComparable
 	}  
 }
 
-/// A struct class wrapper that is exclusively for a generic List to sort against in the FastestInRange predicate class.
+/// A targeting mode that targets the fastest units within range.
 /// Takes precedence over all other within-range actors that do not match this units rules list.
 public class FastestInRange : TargetingAlgorithm
 {
 	protected List<SpeedComparator> tmp = new List<SpeedComparator>( 128 );
 	protected List<RTSEntity> fallbacks = new List<RTSEntity>( 128 );
 	
-	/// An implementation of the virtual function found in BTargetMode.
+	/// An implementation of the virtual function found in TargetingAlgorithm.
 	public override void SelectTargets( RTSTower tower, List<RTSEntity> potentialTargets, List<RTSEntity> targets, Damage dmgType, int n, bool lockTargets, string prohibitedEnchantmentClass )
     {
 		// First translate old targeting list via locking logic, if enabled.
@@ -63,7 +63,7 @@ public class FastestInRange : TargetingAlgorithm
 				// in the list.
 				unit = ( RTSUnit )potentialTargets[i++];
 				
-				// Exclude candidates already acquired and this unit.
+				// Exclude candidates already acquired, null or dead.
 				if ( !( targets.Contains( unit ) ) && unit != null && unit.GetHealth() > 0 )
 				{
 					// Load it in & associate its nav score with it.
@@ -116,7 +116,7 @@ public class FirstInRange : TargetingAlgorithm
 {
 	private List<RTSEntity> fallbacks = new List<RTSEntity>( 128 );
 	
-	/// An implementation of the virtual function found in BTargetMode.
+	/// An implementation of the virtual function found in TargetingAlgorithm.
 	public override void SelectTargets( RTSTower tower, List<RTSEntity> potentialTargets, List<RTSEntity> targets, Damage dmgType, int n, bool lockTargets, string prohibitedEnchantmentClass )
     {
 		// First translate old targeting list via locking logic, if enabled.
@@ -169,7 +169,7 @@ public class LastInRange : TargetingAlgorithm
 {
 	private List<RTSEntity> fallbacks = new List<RTSEntity>( 128 );
 
-	/// An implementation of the virtual function found in BTargetMode.
+	/// An implementation of the virtual function found in TargetingAlgorithm.
 	public override void SelectTargets( RTSTower tower, List<RTSEntity> potentialTargets, List<RTSEntity> targets, Damage dmgType, int n, bool lockTargets, string prohibitedEnchantmentClass )
     {
 		// First translate old targeting list via locking logic, if enabled.
@@ -178,8 +178,8 @@ public class LastInRange : TargetingAlgorithm
 		if ( targets.Count < n )
 		{
 			fallbacks.Clear();
-			// Run through collideList backwards, finding a unit per targetable slot requested.
-			// Essentially collideList is storing collidableUnits based on Unity physics,
+			// Run through potentialTargets backwards, finding a unit per targetable slot requested.
+			// Essentially potentialTargets is storing colliding units based on Unity physics,
 			// in the order that they were generated. (Hasn’t needed to ever sort them.)
 			int i = potentialTargets.Count - 1;
 			// Walks from the end of the list, giving the latest entries priority; fallbacks keep
@@ -218,8 +218,8 @@ public class LastInRange : TargetingAlgorithm
     }
 }
 
-/// This storage class associates a unit, an enemy, with its navigation values.
-/// This prevents the need to run the Dijkstra function for every object once.
+/// This storage class associates a unit, an enemy, with its neighbour count.
+/// This prevents the need to call GetNumNeighbors more than once per copy.
 struct NeighborsComparator : System.IComparable
 {
 	public int numNeighbors;
@@ -240,7 +240,7 @@ struct NeighborsComparator : System.IComparable
 	}
 	
 	/// An override on the default comparator provided in the generic List class.
-	/// Utilizes the RTSEnemy unit’s navigation score, as computed in Dijkstra’s Algorithm, to compare with the following:
+	/// Utilizes the unit’s neighbour count to compare with the following:
 	/// other.
 	public int CompareTo(System.Object otherObj)
 	{
@@ -263,11 +263,11 @@ public class MostNeighborsInRange : TargetingAlgorithm
 {
 	protected List<RTSEntity> fallbacks = new List<RTSEntity>( 128 );
 
-	/// An implementation of the virtual function found in BTargetMode.
+	/// An implementation of the virtual function found in TargetingAlgorithm.
 	public override void SelectTargets( RTSTower tower, List<RTSEntity> potentialTargets, List<RTSEntity> targets, Damage dmgType, int n, bool lockTargets, string prohibitedEnchantmentClass )
     {
 		// First translate old targeting list via locking logic, if enabled; without locking the
-		// target list is reset, since selectTargets is being called every cycle.
+		// target list is reset, since SelectTargets is being called every cycle.
 		DoTargetLocking( potentialTargets, targets, dmgType, n, lockTargets, prohibitedEnchantmentClass );
 
 		int num_potential_targets = potentialTargets.Count;
@@ -276,13 +276,13 @@ public class MostNeighborsInRange : TargetingAlgorithm
 		// so some copy-pasta was leveraged here as a first-pass run.
 		if ( num_potential_targets > 0 )
 		{
-			// Presort by numNeighbors for the entire candidate set.  
+			// No presort: each slot below scans the entire candidate set for the most neighbours.  
 			
-			// We’re knowingly using the slow function fillFromUnorderedSource
-			// as opposed to the faster functions since it is not assured that all of the elements in
-			// candidateEnemies is a viable target at that juncture.
+			// We’re knowingly using the slow rescan below
+			// as opposed to a sort since it is not assured that all of the elements in
+			// potentialTargets is a viable target at that juncture.
 			
-			// We’ll want to sort all of our targets based on the value in NeighborArray.
+			// We’ll want to pick all of our targets based on GetNumNeighbors.
 			
 			// Find most suited candidates, for number of targets desired, whether already locked, or virgins.
 			for( int candidate = 0; candidate < n && targets.Count < n; candidate++ )
@@ -311,7 +311,7 @@ public class MostNeighborsInRange : TargetingAlgorithm
 					}
 				}
 
-				// Copy into temporary work container tmp, and run a ‘given sort’ function for this round.
+				// Add this round’s best contender to the targets, unless already there.
 				if ( bestContender != null && !( targets.Contains( bestContender ) ) )
 				{
 					targets.Add( bestContender );
@@ -348,7 +348,7 @@ public class MostNeighborsInRange : TargetingAlgorithm
 						}
 					}
 
-					// Copy into temporary work container tmp, and run a ‘given sort’ function for this round.
+					// Add this round’s best contender to the targets, unless already there.
 					if ( bestContender != null && !( targets.Contains( bestContender ) ) )
 					{
 						targets.Add( bestContender );
@@ -372,7 +372,7 @@ struct StrengthComparator : System.IComparable
 	}
 	
 	/// An override on the default comparator provided in the generic List class.
-	/// Utilizes the RTSEnemy unit’s navigation score, as computed in Dijkstra’s Algorithm, to compare with the following:
+	/// Utilizes the unit’s health to compare with the following:
 	/// other.
 	public int CompareTo(System.Object otherObj)
 	{
@@ -395,14 +395,14 @@ struct StrengthComparator : System.IComparable
 	}  
 }
 
-/// A struct class wrapper that is exclusively for a generic List to sort against in the FastestInRange predicate class.
+/// A targeting mode that targets the units with the most health within range, or the least with invertLogic.
 /// Takes precedence over all other within-range actors that do not match this units rules list.
 public class StrongestInRange : TargetingAlgorithm
 {
 	public bool invertLogic = false;
 	protected List<RTSEntity> fallbacks = new List<RTSEntity>( 128 );
 	
-	/// An implementation of the virtual function found in BTargetMode.
+	/// An implementation of the virtual function found in TargetingAlgorithm.
 	public override void SelectTargets( RTSTower tower, List<RTSEntity> potentialTargets, List<RTSEntity> targets, Damage dmgType, int n, bool lockTargets, string prohibitedEnchantmentClass )
     {
 		// First translate old targeting list via locking logic, if enabled.
