@@ -80,28 +80,28 @@ public class GUIComponentManager : MonoBehaviour {
 					int yBarrierBottom = 0;
 					
 					if(b.layoutInfo.verticalAlignment == VerticalAlignment.Center) {
-						GUIBehavior above = grid[0, (int)b.layoutInfo.horizontalAlignment];
+						GUIBehavior above = grid[(int)VerticalAlignment.Top, (int)b.layoutInfo.horizontalAlignment];
 						if(above != null) 
 							yBarrierTop = (int)((above.layoutInfo.LayoutRect.yMax + above.layoutInfo.LayoutRect.yMin));
 				
-						GUIBehavior below = grid[2, (int)b.layoutInfo.horizontalAlignment];
-							below = below != null ? below : grid[4, (int)b.layoutInfo.horizontalAlignment]; // for "three way center" screens (cradle)
+						GUIBehavior below = grid[(int)VerticalAlignment.Bottom, (int)b.layoutInfo.horizontalAlignment];
+							below = below != null ? below : grid[(int)VerticalAlignment.StackBottom, (int)b.layoutInfo.horizontalAlignment]; // for "three way center" screens (cradle)
 						if(below != null)
 							yBarrierBottom = (int)(MachineCapabilities.EffectiveHeight-below.layoutInfo.LayoutRect.yMin);
 					}
 					else if(b.layoutInfo.verticalAlignment == VerticalAlignment.StackCenter) {
-						b.layoutInfo.SetStackParent(grid[0, (int)b.layoutInfo.horizontalAlignment]);
+						b.layoutInfo.SetStackParent(grid[(int)VerticalAlignment.Top, (int)b.layoutInfo.horizontalAlignment]);
 					}
 					else if(b.layoutInfo.verticalAlignment == VerticalAlignment.StackBottom) {
-						b.layoutInfo.SetStackParent(grid[3, (int)b.layoutInfo.horizontalAlignment]);
+						b.layoutInfo.SetStackParent(grid[(int)VerticalAlignment.StackCenter, (int)b.layoutInfo.horizontalAlignment]);
 					}
 					
 					if(b.layoutInfo.horizontalAlignment == HorizontalAlignment.Center) {
-						GUIBehavior left = grid[(int)b.layoutInfo.verticalAlignment, 0];
+						GUIBehavior left = grid[(int)b.layoutInfo.verticalAlignment, (int)HorizontalAlignment.Left];
 						if(left != null)
 							xBarrierLeft = (int)(left.layoutInfo.LayoutRect.xMax + left.layoutInfo.LayoutRect.xMin);
 
-						GUIBehavior right = grid[(int)b.layoutInfo.verticalAlignment, 2];
+						GUIBehavior right = grid[(int)b.layoutInfo.verticalAlignment, (int)HorizontalAlignment.Right];
 						if(right != null)
 							xBarrierRight = (int)(MachineCapabilities.EffectiveWidth-right.layoutInfo.LayoutRect.xMin);
 					}

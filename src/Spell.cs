@@ -219,7 +219,7 @@ public class Spell : AttributedBehaviour {
     {
         // Bit 1 is units, 2 buildings, 4 nodes; for example units plus nodes gives 5. Zero means
         // the spell works with no target at all.
-        get { return ( canTargetUnits ? 1 : 0 ) | ( canTargetBuildings ? 2 : 0 ) | ( canTargetNodes ? 4 : 0 ); }
+        get { return ( canTargetUnits ? (int)TargetType.Unit : 0 ) | ( canTargetBuildings ? (int)TargetType.Building : 0 ) | ( canTargetNodes ? (int)TargetType.Node : 0 ); }
     }
 
     /// Returns the exclusion class of the spell instance.
@@ -353,15 +353,15 @@ public class Spell : AttributedBehaviour {
             bool isClassTargetted = false;
 
             // Only the first matching class counts; a node also needs a free actor slot to count.
-            if ( ( TargetMask & 1 ) != 0 && t is RTSUnit )
+            if ( ( TargetMask & (int)TargetType.Unit ) != 0 && t is RTSUnit )
             {
                 isClassTargetted = true;
             }
-            else if ( ( TargetMask & 2 ) != 0 && t is RTSBuilding )
+            else if ( ( TargetMask & (int)TargetType.Building ) != 0 && t is RTSBuilding )
             {
                 isClassTargetted = true;
             }
-            else if ( ( TargetMask & 4 ) != 0 && t is RTSNode && ((RTSNode)t).node.CanAddActor() )
+            else if ( ( TargetMask & (int)TargetType.Node ) != 0 && t is RTSNode && ((RTSNode)t).node.CanAddActor() )
             {
                 isClassTargetted = true;
             }
