@@ -121,7 +121,7 @@ public class WavesGUI : GUIBehavior {
 			
 			foreach (GUIContent data in waveData) {
 				if (data!=null) {
-					Rect r = GUILayoutUtility.GetRect(data,GUI.skin.custom5);
+					Rect r = GUILayoutUtility.GetRect(data,GUI.skin.customStyles[5]);
 					// Only the slot whose position equals indent gets the current-wave styles.
 					if (i==indent) {
 						GUI.Box(r,data,"currentwave");

@@ -11,8 +11,6 @@ namespace UnityEngine
         public GUIStyle button { get; set; }
         public GUIStyle toggle { get; set; }
         public GUIStyle window { get; set; }
-        /// <summary>Not a Unity member: WavesGUI reads it (a style named "custom5").</summary>
-        public GUIStyle custom5 { get; set; }
         public GUIStyle[] customStyles { get; set; }
 
         private readonly Dictionary<string, GUIStyle> made = new Dictionary<string, GUIStyle>(System.StringComparer.OrdinalIgnoreCase);
@@ -26,8 +24,8 @@ namespace UnityEngine
             button = Make("button", 6, 6, 3, 3);
             toggle = Make("toggle", 15, 0, 3, 0);
             window = Make("window", 6, 6, 20, 6);
-            custom5 = Make("custom5", 0, 0, 0, 0);
-            customStyles = new GUIStyle[] { Make("custom0", 0, 0, 0, 0), Make("custom1", 0, 0, 0, 0) };
+            customStyles = new GUIStyle[6];
+            for (int i = 0; i < customStyles.Length; i++) customStyles[i] = Make("custom" + i, 0, 0, 0, 0);
         }
 
         private static GUIStyle Make(string n, int l, int r, int t, int b)
@@ -40,7 +38,7 @@ namespace UnityEngine
         private IEnumerable<GUIStyle> All()
         {
             yield return box; yield return label; yield return textField; yield return button;
-            yield return toggle; yield return window; yield return custom5;
+            yield return toggle; yield return window;
             if (customStyles != null) foreach (GUIStyle s in customStyles) yield return s;
         }
 
