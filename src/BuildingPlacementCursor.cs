@@ -94,8 +94,7 @@ public class BuildingPlacementCursor : RTSCursor {
 
 		RaycastHit r = new RaycastHit();
 		if (InputHelper.RaycastAgainstFloor(out r)) {
-			Vector3 v = r.point;
-			Node n = GridManager.grid.GetNodeForPos(v, true);
+			Node n = GridManager.grid.GetNodeForPos(r.point, true);
 			Vector3 cubePos = n.GetPos();
 
 			Vector3 gridSize = GridManager.grid.GetCellSize();

@@ -14,8 +14,8 @@ public class Caustics : MonoBehaviour {
 	
 	public void Update() {
 		// Mathf is expecting float, cast to and save as floats first
-		float changingScaleX = Mathf.Cos(((float)(Time.time)) / ((float)(m_SpeedX))) * m_StretchX + m_RepeatX;
-		float changingScaleY = Mathf.Sin(((float)(Time.time)) / ((float)(m_SpeedY))) * m_StretchY + m_RepeatY;
+		float changingScaleX = Mathf.Cos(Time.time / ((float)(m_SpeedX))) * m_StretchX + m_RepeatX;
+		float changingScaleY = Mathf.Sin(Time.time / ((float)(m_SpeedY))) * m_StretchY + m_RepeatY;
 		
 		renderer.material.mainTextureOffset = new Vector2(changingScaleX * -1 / 2, changingScaleY * -1 * m_VertWaveHeight);
 		

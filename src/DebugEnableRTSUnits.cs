@@ -18,8 +18,7 @@ public class DebugEnableRTSUnits : GUIBehavior {
 		if( GUI.Button(r, hasEnabledUnits ? "Done" : "Optimize") && !hasEnabledUnits) {
 			hasEnabledUnits = true;
 			
-			GameObject[] g = GameObject.FindGameObjectsWithTag("Units");
-			foreach(GameObject obj in g) {
+			foreach(GameObject obj in GameObject.FindGameObjectsWithTag("Units")) {
 				RTSUnit ru = (RTSUnit)(obj.GetComponent(typeof(RTSUnit)));
 				ru.enabled = true;
 			}

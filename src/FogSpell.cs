@@ -58,7 +58,7 @@ public class FogSpell : Spell {
 			break;
 		case SpellState.Post:
 			// Ramps back down to zero over the post phase.
-			RenderSettings.fogDensity = newFogDensity * (1 - (((float)elapsedTime) / GetPostDuration()));
+			RenderSettings.fogDensity = newFogDensity * (1 - (elapsedTime / GetPostDuration()));
 			break;
 		}
 	}

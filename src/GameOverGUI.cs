@@ -133,7 +133,7 @@ public class GameOverGUI : GUIBehavior {
                 scorePosition = i;
                 isHighScore = true;
                 saveMe = board[i];
-                board[i] = (int)totalScore;
+                board[i] = totalScore;
               }
             }
             HighScoreHelper.SetHighScores(highScoreList, board);

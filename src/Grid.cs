@@ -96,8 +96,7 @@ public class Grid {
 	}
 
 	public Vector3 GetCellSize() {
-		Vector3 sz = new Vector3((max.x - min.x) / xSize, 1, (max.z - min.z) / ySize);
-		return sz;
+		return new Vector3((max.x - min.x) / xSize, 1, (max.z - min.z) / ySize);
 	}
 
 	public int GetIndexForPos(Vector3 pos, bool strict) {
@@ -295,8 +294,7 @@ public class Grid {
 	}
 	
 	public Node GetNodeForPos(Vector3 pos, bool strict = false) {
-		Node n = GetNode(GetIndexForPos(pos, strict));
-		return n;
+		return GetNode(GetIndexForPos(pos, strict));
 	}
 
 	/**

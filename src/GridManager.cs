@@ -45,8 +45,7 @@ public class GridManager : MonoBehaviour {
 			if (s_Grid != null) {
 				for (int i = 0, l = s_Grid.GetNumNodes(); i < l; ++i) {
 					Node node = s_Grid.GetNode(i);
-					Color color = new Color(node.CanAddActor() ? 0.0f : 1.0f, node.CanAddBuilding() ? 0.0f : 1.0f, 0.0f, 0.2f);
-					Gizmos.color = color;
+					Gizmos.color = new Color(node.CanAddActor() ? 0.0f : 1.0f, node.CanAddBuilding() ? 0.0f : 1.0f, 0.0f, 0.2f);
 					Vector3 pos = node.GetPos();
 					Vector3 offset = new Vector3(0.0f, 2.0f, 0.0f);
 					Gizmos.DrawCube(pos, offset + s_Grid.GetCellSize());

@@ -228,13 +228,13 @@ public class NewGameGUI : GUIBehavior {
 				}
 			}
 			if(rollups[gmd].isCurrentlyOpen) {
-				Rect mainBoxRect = GUILayoutUtility.GetRect(rollupContent,(GUIStyle)"dropbox",GUILayout.Height((float)rollups[gmd].curValue));
-				mainBoxRect = new Rect(mainBoxRect.xMin+4.0f,mainBoxRect.yMin,layoutInfo.LayoutRect.width-(insetAmount+4),(float)rollups[gmd].curValue);
+				Rect mainBoxRect = GUILayoutUtility.GetRect(rollupContent,(GUIStyle)"dropbox",GUILayout.Height(rollups[gmd].curValue));
+				mainBoxRect = new Rect(mainBoxRect.xMin+4.0f,mainBoxRect.yMin,layoutInfo.LayoutRect.width-(insetAmount+4),rollups[gmd].curValue);
 				GUI.BeginGroup(mainBoxRect,"",(GUIStyle)"dropbox");
 				{
 					// The inner area uses the fully open height, so during the animation the
 					// clipping group hides whatever lies below curValue.
-					Rect insetBoxRect = new Rect(4.0f,4.0f,layoutInfo.LayoutRect.width-(insetAmount+12),(float)(rollups[gmd].maxValue-8));
+					Rect insetBoxRect = new Rect(4.0f,4.0f,layoutInfo.LayoutRect.width-(insetAmount+12),rollups[gmd].maxValue-8);
 					GUILayout.BeginArea(insetBoxRect,"");
 					{
 						GUILayout.Space(5);

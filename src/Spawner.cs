@@ -60,7 +60,7 @@ public class Spawner : MonoBehaviour {
 		}
 		baddieCache = new List<GameObject>(numBaddiesToSpawn);
 		for (int i = 0; i < numBaddiesToSpawn; i++) {
-            GameObject go = (GameObject)Instantiate((UnityEngine.Object)baddieTemplate);
+            GameObject go = (GameObject)Instantiate(baddieTemplate);
 			// The static counter carries over between spawners, so spawn points rotate across
 			// waves and not only within one.
 			Node sp = spawns[nextSpawnPoint++ % spawns.Count];
