@@ -337,7 +337,7 @@ public enum VerticalAlignment {
     Top,
     Center,
     Bottom,
-    StackCenter, //!< This is for stacking onto the element with alignment set to the VAlign.Center
+    StackCenter, //!< This is for stacking onto the element with alignment set to the VerticalAlignment.Top
     StackBottom,
 }
 

@@ -97,9 +97,9 @@ public partial class BuildingGUI : GUIBehavior {
         }
     }
 
-    public void SetSpell(Spell s, bool b) {
+    public void SetSpell(Spell s, bool showCancelButton) {
         spell = s;
-        showSpellCancelButton = b;
+        showSpellCancelButton = showCancelButton;
         // Passing null leaves spellIsCastable at its previous value.
         if (s != null) {
             spellIsCastable = true;

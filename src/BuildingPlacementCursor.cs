@@ -103,10 +103,10 @@ public class BuildingPlacementCursor : RTSCursor {
 			if (building != null) {
 
 				// Camera orientation decides which way even-sized footprints shift half a cell.
-				int parity = CameraController.Instance.Orientation;
+				int orientation = CameraController.Instance.Orientation;
 				int xSign = 1;
 				int zSign = 1;
-				switch (parity) {
+				switch (orientation) {
 				case 1: // SW
 					xSign = -1;
 					break;

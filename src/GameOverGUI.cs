@@ -17,7 +17,7 @@ public class GameOverGUI : GUIBehavior {
   private int remainingGoldBonus = 0;
   private int livesLeftBonus = 0;
   private bool perfectGame = false;
-  private string highScoreList;
+  private string highScoreTable;
   /// <summary>
   /// Ten means "no row"; no table row index reaches ten, so no line is highlighted unless a high
   /// score was inserted.
@@ -117,11 +117,11 @@ public class GameOverGUI : GUIBehavior {
 
         GameConfig config = GameConfig.instance;
         if ( config ) {
-          highScoreList = config.gameCode;
+          highScoreTable = config.gameCode;
           // Cheated matches never enter the table.
           if ( !Player.instance.Cheated ) {
             int saveMe = -1;
-            int[] board = HighScoreHelper.GetHighScores(highScoreList);
+            int[] board = HighScoreHelper.GetHighScores(highScoreTable);
             // Insertion into a descending top ten: the first entry the score beats is replaced,
             // then each displaced value shifts down one slot and the old tenth falls off.
             for ( int i = 0; i < 10; i++ ) {
@@ -136,7 +136,7 @@ public class GameOverGUI : GUIBehavior {
                 board[i] = totalScore;
               }
             }
-            HighScoreHelper.SetHighScores(highScoreList, board);
+            HighScoreHelper.SetHighScores(highScoreTable, board);
           }
         } else {
           Debug.Log("Couldn't find GameConfig.  That ain't right!");
@@ -215,7 +215,7 @@ public class GameOverGUI : GUIBehavior {
     GUILayout.BeginVertical("subwindow", GUILayout.Height(210));
     GameConfig config = GameConfig.instance;
     if ( config ) {
-      int[] board = HighScoreHelper.GetHighScores(highScoreList);
+      int[] board = HighScoreHelper.GetHighScores(highScoreTable);
       for ( int i = 0; i < 10; i++ ) {
         GUILayout.BeginHorizontal();
         string suffix = i == scorePosition ? "selected" : "";

@@ -11,8 +11,8 @@ public class GemRandomizer : MonoBehaviour {
 	public ObjectBouncer bouncer;
 
 	void Start () {
-		int num = Random.Range(0, templates.Length);
-		GameObject winner = templates[num];
+		int winnerIndex = Random.Range(0, templates.Length);
+		GameObject winner = templates[winnerIndex];
 		winner.renderer.enabled = true;
 		Material mat = winner.renderer.materials[0];
 		mat.color = new HSBColor(Random.Range(0.0f, 1.0f), 1, 1, 1).ToColor();
@@ -21,7 +21,7 @@ public class GemRandomizer : MonoBehaviour {
 				template.active = false;
 			}
 		}
-		string effect = "OnGem" + (num+1);
+		string effect = "OnGem" + (winnerIndex+1);
 		bouncer.LandEffect = effect;
 		SoundEventHandler seh = (SoundEventHandler) this.GetComponent(typeof(SoundEventHandler));
 		seh.Remap("OnPickup", effect);

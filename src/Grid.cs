@@ -172,13 +172,13 @@ public class Grid {
 	}
 
 	public List<Node> GetPossibleTargets() {
-		List<Node> tmp = new List<Node>();
+		List<Node> possibleTargets = new List<Node>();
 		foreach (Node n in requiredRoutes.Keys) {
 			foreach (Node t in requiredRoutes[n]) {
-				tmp.Add(t);
+				possibleTargets.Add(t);
 			}
 		}
-		return tmp;
+		return possibleTargets;
 	}
 	/// <summary>
 	/// Looking up an unknown spawner inserts an empty entry, so this getter changes requiredRoutes.
@@ -202,7 +202,7 @@ public class Grid {
 			// Mask is indexed [row][column]: j moves along y and i along x from the placement
 			// origin.
 			List<Node> nodes = new List<Node>(placementMask.Count * placementMask[0].Count);
-			var num = 0;
+			var maskedCells = 0;
 			for (int i = 0; i < placementMask[0].Count; ++i) {
 				for (int j = 0; j < placementMask.Count; ++j) {
 					if (placementMask[j][i]) {
@@ -210,46 +210,46 @@ public class Grid {
 						if (n != null) {
 							nodes.Add(n);
 						}
-						num++;
+						maskedCells++;
 					}
 				}
 			}
 			// Any masked cell falling off the grid rejects the placement.
-			if (nodes.Count != num) {
+			if (nodes.Count != maskedCells) {
 				return false;
 			}
 
 
 			bool ret = true;
-			var numActors = 0;
+			var walkableCells = 0;
 			foreach (Node node in nodes) {
 				if (!node.CanAddBuilding()) {
 					ret = false;
 					break;
 				}
 				if (node.CanAddActor()) {
-					numActors++;
+					walkableCells++;
 				}
 			}
 			// If no covered cell is walkable now, the building can't cut any route, so the flood
 			// fill is skipped.
-			if (ret && numActors > 0) {
+			if (ret && walkableCells > 0) {
 				foreach (Node node in nodes) {
 					// Cells are marked built only for the test and cleared after, so the fill sees
 					// the grid as if the building stood.
 					node.SetHasBuilding(true);
 				}
 				Dictionary<Node, int> goals = new Dictionary<Node, int>();
-				Dictionary<Node, int> replacementGoals = new Dictionary<Node, int>();
+				Dictionary<Node, int> spawners = new Dictionary<Node, int>();
 				// Spawners are both cells holding units and route sources; the dictionary removes
 				// duplicates between the two sets.
 				foreach (Node spawner in nodesWithActors) {
-					replacementGoals[spawner] = 1;
+					spawners[spawner] = 1;
 				}
 				foreach (Node spawner in requiredRoutes.Keys) {
-					replacementGoals[spawner] = 1;
+					spawners[spawner] = 1;
 				}
-				foreach (Node spawner in replacementGoals.Keys) {
+				foreach (Node spawner in spawners.Keys) {
 					goals.Clear();
 					foreach (RTSUnit ru in spawner.GetActors()) {
 						if (ru != null && !goals.ContainsKey(ru.GetTarget()) && ru.GetTarget() != spawner) {

@@ -130,7 +130,7 @@ public class GridManager : MonoBehaviour {
 					obj = (RTSBuilding) res.GetComponent(typeof(RTSBuilding));
 					Node n = grid.GetNode(xOffset, yOffset);
 					Vector3 v = n.GetPos();
-					Vector3 v2 = grid.GetCellSize();
+					Vector3 cellSize = grid.GetCellSize();
 					if (Application.isPlaying) {
 						// A player-owned building gets the Player object as its owner; otherwise
 						// the owner is null.
@@ -139,15 +139,15 @@ public class GridManager : MonoBehaviour {
 						// An even-sized placement mask has no centre cell, so it is shifted half a
 						// cell to sit on a cell boundary. For example, 2 columns with a cell width
 						// of 5 shifts x by 2.5.
-						if (buildingGrid[0].Count % 2 == 0) v.x += v2.x / 2.0f;
-						if (buildingGrid.Count % 2 == 0) v.z += v2.z / 2.0f;
+						if (buildingGrid[0].Count % 2 == 0) v.x += cellSize.x / 2.0f;
+						if (buildingGrid.Count % 2 == 0) v.z += cellSize.z / 2.0f;
 						v.y = 0.0f;
 						buildingObj.Place(v);
 					}
 					break;
 					case "prop":
-					string[] tmpCoords = args[1].Split(':');
-					Vector3 pos = grid.GetNode(InputHelper.ParseInt(tmpCoords[0]), InputHelper.ParseInt(tmpCoords[1])).GetPos();
+					string[] propCoords = args[1].Split(':');
+					Vector3 pos = grid.GetNode(InputHelper.ParseInt(propCoords[0]), InputHelper.ParseInt(propCoords[1])).GetPos();
 					pos.y = 0.0f;
 					Vector3 rotation = new Vector3(0.0f, (float) InputHelper.ParseInt(args[2]), 0.0f);
 					res = pp.prefabSet[args[3]];
@@ -302,14 +302,14 @@ public class GridManager : MonoBehaviour {
 	public Target GetTargetFor(RTSEntity e) {
 		Target rslt = null;
 		float minDistSqr = float.PositiveInfinity;
-		float nTmp;
+		float distSqr;
 		Vector3 myPos = e.transform.position;
 		foreach (Target t in possibleTargets) {
 			if (t != null) {
 				if (t.IsValid()) {
-					nTmp = (myPos - t.position).sqrMagnitude;
-					if (nTmp < minDistSqr && t.IsValidFor(e, false)) {
-						minDistSqr = nTmp;
+					distSqr = (myPos - t.position).sqrMagnitude;
+					if (distSqr < minDistSqr && t.IsValidFor(e, false)) {
+						minDistSqr = distSqr;
 						rslt = t;
 					}
 				}

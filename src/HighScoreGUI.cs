@@ -50,24 +50,24 @@ public class HighScoreGUI : GUIBehavior {
     GUILayout.BeginVertical();
 
     // Tabs per row: five unless the mode sets its own count.
-    int maxRows = 5;
+    int tabsPerRow = 5;
     int subModeHeight = 30;
     if ( ng.gameModes[chosenGameMode].highScoreTabs != 0 ) {
-      maxRows = ng.gameModes[chosenGameMode].highScoreTabs;
+      tabsPerRow = ng.gameModes[chosenGameMode].highScoreTabs;
     }
     // More tabs than fit in one row doubles the strip height for a second row; fewer narrows the
     // row to the tab count.
-    if ( subModeNames.Length > maxRows ) {
+    if ( subModeNames.Length > tabsPerRow ) {
       subModeHeight *= 2;
-    } else if ( subModeNames.Length < maxRows ) {
-      maxRows = subModeNames.Length;
+    } else if ( subModeNames.Length < tabsPerRow ) {
+      tabsPerRow = subModeNames.Length;
     }
 
     Rect rect = GUILayoutUtility.GetRect(300, subModeHeight, "button");
     // Clamps a stale index to the last tab so the grid never gets one out of range.
-    int dedupedSubMode = Mathf.Min(chosenSubMode, subModeNames.Length - 1);
-    chosenSubMode = GUI.SelectionGrid(rect, dedupedSubMode, subModeNames, maxRows, "tabbutton");
-    if ( chosenSubMode != dedupedSubMode ) {
+    int clampedSubMode = Mathf.Min(chosenSubMode, subModeNames.Length - 1);
+    chosenSubMode = GUI.SelectionGrid(rect, clampedSubMode, subModeNames, tabsPerRow, "tabbutton");
+    if ( chosenSubMode != clampedSubMode ) {
       BroadcastMessage("OnGameEvent", new GameEvent(gameObject, "OnClick"), SendMessageOptions.DontRequireReceiver);
     }
 
@@ -75,7 +75,7 @@ public class HighScoreGUI : GUIBehavior {
     if ( config ) {
       // Scores are keyed by mode index and tab index, e.g. "1/2"; reordering modes or tabs points
       // them at other tables.
-      string tab = chosenGameMode.ToString() + "/" + dedupedSubMode.ToString();
+      string tab = chosenGameMode.ToString() + "/" + clampedSubMode.ToString();
       int[] board = HighScoreHelper.GetHighScores(tab);
       for ( idx = 0; idx < 10; idx++ ) {
         GUILayout.BeginHorizontal();

@@ -43,9 +43,9 @@ public class InventoryItem : AttributedBehaviour, Target {
 			}
 
 			PathFindingSupport.PathFinder pf = GridManager.instance.GetFinder();
-			PathFindingSupport.PathNode d = pf.Grid.GetNodeForPos(e.transform.position);
-			PathFindingSupport.PathNode o = pf.Grid.GetNodeForPos(transform.position);
-			PathFindingSupport.NavPath path = pf.CalcPath(d, o);
+			PathFindingSupport.PathNode start = pf.Grid.GetNodeForPos(e.transform.position);
+			PathFindingSupport.PathNode goal = pf.Grid.GetNodeForPos(transform.position);
+			PathFindingSupport.NavPath path = pf.CalcPath(start, goal);
 			if (path == null) {
 				return(false);
 			}

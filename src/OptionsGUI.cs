@@ -12,7 +12,7 @@ public class OptionsGUI : GUIBehavior
 	protected string[] Tabs;
 	protected string[] QualityLevels;
 	private Vector2 scrollPos;
-	private string[] resolutionTmp;
+	private string[] resolutionLabels;
 
 	public override void Start()
 	{
@@ -48,31 +48,31 @@ public class OptionsGUI : GUIBehavior
   /// The labels are built once and cached, so later changes to the resolution list are not
   /// reflected in the grid.
   /// </summary>
-  private Resolution FancySelectionList(List<Resolution> labels, Resolution currentSelection, Resolution persistentCurrentSelection) {
-    if (resolutionTmp == null) {
-      resolutionTmp = new string[labels.Count];
-      for (int i = 0, len = resolutionTmp.Length; i < len; i++) {
-        resolutionTmp[i] = labels[i].width + "x" + labels[i].height + 
-                (labels[i].refreshRate <= 0 ? "" : " [" + labels[i].refreshRate + "Hz]");
+  private Resolution FancySelectionList(List<Resolution> resolutions, Resolution currentSelection, Resolution persistentCurrentSelection) {
+    if (resolutionLabels == null) {
+      resolutionLabels = new string[resolutions.Count];
+      for (int i = 0, len = resolutionLabels.Length; i < len; i++) {
+        resolutionLabels[i] = resolutions[i].width + "x" + resolutions[i].height + 
+                (resolutions[i].refreshRate <= 0 ? "" : " [" + resolutions[i].refreshRate + "Hz]");
 			}
 		}
     
     // If no entry equals the current selection, j ends at the list length, the grid shows no
     // row as chosen and, until a row is chosen, the current selection is kept.
     int j = 0;
-    for (j = 0; j < resolutionTmp.Length; j++) {
-      if (ResolutionsAreEqual(currentSelection, labels[j])) {
+    for (j = 0; j < resolutionLabels.Length; j++) {
+      if (ResolutionsAreEqual(currentSelection, resolutions[j])) {
         break;
       }
     }
     scrollPos = GUILayout.BeginScrollView(scrollPos);
-    j = GUILayout.SelectionGrid(j, resolutionTmp, 1, "selectionbutton");
+    j = GUILayout.SelectionGrid(j, resolutionLabels, 1, "selectionbutton");
     GUILayout.EndScrollView();
     // In the editor the selection is ignored and the current resolution is always returned.
     if (Application.isEditor) {
       return MachineCapabilities.CurrentResolution;
     }
-    return j < labels.Count ? labels[j] : currentSelection;
+    return j < resolutions.Count ? resolutions[j] : currentSelection;
   }
   
 	private void DoOptionsGUI() {

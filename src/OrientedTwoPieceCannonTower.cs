@@ -107,9 +107,9 @@ public class OrientedTwoPieceCannonTower : MonoBehaviour, TowerDelegate {
 			BroadcastMessage("OnGameEvent", new GameEvent(gameObject, "OnFire"), SendMessageOptions.DontRequireReceiver);
 		}
 		
-		List<RTSEntity> ptemp = tower.GetTargets();
-		if (ptemp.Count > 0) {
-			targetCache = ptemp[0];
+		List<RTSEntity> towerTargets = tower.GetTargets();
+		if (towerTargets.Count > 0) {
+			targetCache = towerTargets[0];
 		} else {
 			targetCache = null;
 		}

@@ -245,18 +245,18 @@ public class RTSBuilding : RTSEntity {
 
 	}
 
-    public void Place(Vector3 tmp) { // tmp is the mouse location in world space
-        transform.position = tmp;
+    public void Place(Vector3 mousePos) { // mousePos is the mouse location in world space
+        transform.position = mousePos;
 
         // now we have to modify the mouse location slightly to get the proper placement.
         // first, center align the mask
         Vector3 cellSize = GridManager.grid.GetCellSize();
         // Shifts the point by half the mask size so the mask is centred on the cursor. For
         // example, a 3-wide mask with cell size 2 moves left by 3 units.
-        tmp.x = tmp.x - ((cellSize.x * placementMask[0].Count) / 2);
-        tmp.z = tmp.z - ((cellSize.z * placementMask.Count) / 2);
+        mousePos.x = mousePos.x - ((cellSize.x * placementMask[0].Count) / 2);
+        mousePos.z = mousePos.z - ((cellSize.z * placementMask.Count) / 2);
         // second, we need to align the upper lefthand corner of the mask on the closest node to the mouse
-        Node closestNode = GridManager.grid.GetNodeForPos(tmp,true);
+        Node closestNode = GridManager.grid.GetNodeForPos(mousePos,true);
 
 		SetPlacementPoint(closestNode.GetX(), closestNode.GetY());
         // A building fresh from InstantiateFromTemplate is inactive, and placing it is what makes

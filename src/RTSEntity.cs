@@ -474,27 +474,27 @@ public abstract class RTSEntity : AttributedBehaviour, Caster {
 
     #region Combat functions
     public void InflictDamage(Damage dmgType, float damageAmount, bool isContinuous = true) {
-        float resist = 1.0f;
+        float damageFactor = 1.0f;
         switch (dmgType) {
         case Damage.Physical:
             // A missing resistance means full damage. For example, a resistance of 0.25 turns 40
             // damage into 30.
-            resist = attributes.Has(Attr.ResistPhysical) ? 1f - attributes.ValueAsFloat(Attr.ResistPhysical) : 1f;
+            damageFactor = attributes.Has(Attr.ResistPhysical) ? 1f - attributes.ValueAsFloat(Attr.ResistPhysical) : 1f;
             break;
         case Damage.Cold:
-            resist = attributes.Has(Attr.ResistCold) ? 1f - attributes.ValueAsFloat(Attr.ResistCold) : 1f;
+            damageFactor = attributes.Has(Attr.ResistCold) ? 1f - attributes.ValueAsFloat(Attr.ResistCold) : 1f;
             break;
         case Damage.Hot:
-            resist = attributes.Has(Attr.ResistHot) ? 1f - attributes.ValueAsFloat(Attr.ResistHot) : 1f;
+            damageFactor = attributes.Has(Attr.ResistHot) ? 1f - attributes.ValueAsFloat(Attr.ResistHot) : 1f;
             break;
         case Damage.Electric:
-            resist = attributes.Has(Attr.ResistElectric) ? 1f - attributes.ValueAsFloat(Attr.ResistElectric) : 1f;
+            damageFactor = attributes.Has(Attr.ResistElectric) ? 1f - attributes.ValueAsFloat(Attr.ResistElectric) : 1f;
             break;
         case Damage.Radioactive:
-            resist = attributes.Has(Attr.ResistRadiation) ? 1f - attributes.ValueAsFloat(Attr.ResistRadiation) : 1f;
+            damageFactor = attributes.Has(Attr.ResistRadiation) ? 1f - attributes.ValueAsFloat(Attr.ResistRadiation) : 1f;
             break;
         }
-        float damage = resist*damageAmount;
+        float damage = damageFactor*damageAmount;
 
         currentHealth -= damage;
         // Health is compared after truncation to int, so anything below 1 kills.

@@ -27,7 +27,7 @@ public class RTSTower : RTSBuilding
 	private	TargetSetManager targetSetManager_c	= null;
 
 	private float elapsed							= 0.0f;
-	private float elapsed2 = 0.0f;
+	private float retargetElapsed = 0.0f;
 
 
 	/// <summary>
@@ -102,15 +102,15 @@ public class RTSTower : RTSBuilding
 			return; 
 		}
 				
-		// elapsed drives firing; elapsed2 only forces a target reselection every half second, so
+		// elapsed drives firing; retargetElapsed only forces a target reselection every half second, so
 		// targets that left range get dropped even if the target set version never changes.
 		elapsed			+= Time.deltaTime;
-		elapsed2 += Time.deltaTime;
+		retargetElapsed += Time.deltaTime;
 
 
-		if (elapsed2 >= 0.5f)
+		if (retargetElapsed >= 0.5f)
 		{
-			elapsed2 = 0.0f;
+			retargetElapsed = 0.0f;
 			// -1 never equals a real version, so the next shot runs SelectTargets again.
 			oldPotentialTargetsVersion = -1;
 		}

@@ -170,8 +170,8 @@ public class RTSUnit : RTSEntity
 			elapsedFadeTime += Time.deltaTime;
 			// Sink depth grows linearly with fade time; with fade time 2 and sink distance 1, one
 			// second in gives 0.5 below the death position.
-			float mu = elapsedFadeTime / corpseFadeTime * sinkDistance;
-			transform.position = originalCorpsePosition + (transform.up * -1 * mu);
+			float sinkDepth = elapsedFadeTime / corpseFadeTime * sinkDistance;
+			transform.position = originalCorpsePosition + (transform.up * -1 * sinkDepth);
 			if (elapsedFadeTime >= corpseFadeTime) {
 				SelfDestruct();
 			}

@@ -23,8 +23,8 @@ public class SimpleMovementController : MonoBehaviour {
 		transform.Translate(Vector3.forward*Time.deltaTime*speed);
 		transform.position = new Vector3(transform.position.x, -5, transform.position.z);
 
-		float distance = (target-transform.position).sqrMagnitude;
-		if (distance <= 25) {
+		float sqrDistance = (target-transform.position).sqrMagnitude;
+		if (sqrDistance <= 25) {
 			Respawn();
 		}
 	}

@@ -46,19 +46,19 @@ public class SimpleParticleProjectile : Projectile
 	// Note: we CAN'T call the superclass Update()
 	public override void Update() {
 		if(this.hasImpacted) {
-			bool allExpired		= false;
+			bool anyAlive		= false;
 
 			foreach(ParticleEmitter pe in emitters) {
-				// allExpired is true here while some emitter still has live particles; destruction
+				// anyAlive is true here while some emitter still has live particles; destruction
 				// happens only once every emitter reports zero.
-				allExpired		= (pe.particleCount > 0);
+				anyAlive		= (pe.particleCount > 0);
 				
-				if(allExpired) {
+				if(anyAlive) {
 					break;
 				}
 			}
 			
-			if(!allExpired) {
+			if(!anyAlive) {
 				this.SelfDestruct();
 			}
 		} else {

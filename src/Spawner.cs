@@ -71,8 +71,8 @@ public class Spawner : MonoBehaviour {
 			unit.Start();
 			// Scales speed by 0.95 to 1.05 so units in a wave spread out; a base rate of 2 with
 			// modifier 0 gives 1.9 to 2.1.
-			float newMove = Random.Range(0.95f, 1.05f);
-			unit.attributes.Initialize(Attr.MovementRate, (unit.attributes.ValueAsFloat(Attr.MovementRate) + speedModifier) * newMove);
+			float speedScale = Random.Range(0.95f, 1.05f);
+			unit.attributes.Initialize(Attr.MovementRate, (unit.attributes.ValueAsFloat(Attr.MovementRate) + speedModifier) * speedScale);
 			unit.attributes.Initialize(Attr.Points, pointValue);
 			unit.attributes.Initialize(Attr.Health, startingHealth);
 			unit.attributes.Initialize(Attr.Gold, goldValue);

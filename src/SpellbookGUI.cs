@@ -87,7 +87,7 @@ public class SpellbookGUI : GUIBehavior {
       GUILayout.EndHorizontal();
       GUILayout.BeginHorizontal();
         GUILayout.FlexibleSpace();
-        bool castingFlag = true;
+        bool clearPreview = true;
         foreach(SpellMenuItem spellMenuItem in spellMenuItems) {
           Texture2D icon;
           // Active icon for the selected affordable spell, normal for affordable, disabled
@@ -118,15 +118,15 @@ public class SpellbookGUI : GUIBehavior {
 	    }
           }
 
-          // Hovering an icon with no spell selected previews it in the building GUI; castingFlag
-          // blocks the clear below.
+          // Hovering an icon with no spell selected previews it in the building GUI and turns
+          // clearPreview off, which skips the clear below.
           if(rect.Contains(Event.current.mousePosition) && spell == null && !buildingGui.BuildingIsSelected()) {
-	    castingFlag = false;
+	    clearPreview = false;
 	    buildingGui.SetSpell(spellMenuItem.spell, spell != null);
           }
         }
 
-        if(castingFlag && spell == null && Event.current.type == EventType.Repaint) {
+        if(clearPreview && spell == null && Event.current.type == EventType.Repaint) {
 	  buildingGui.SetSpell(null, false);
         }
         GUILayout.FlexibleSpace();
@@ -164,11 +164,11 @@ public class SpellbookGUI : GUIBehavior {
   }
 
   public void CastAgainstMany(List<RTSEntity> e) {
-		bool ablateSpell = false;
+		bool ignoreMana = false;
 		foreach(RTSEntity s in e) {
-			Spell.CastFromTemplate(Player.instance, spell, s, ablateSpell);
+			Spell.CastFromTemplate(Player.instance, spell, s, ignoreMana);
 			// Only the first target gets false; every later cast passes true.
-			ablateSpell = true;
+			ignoreMana = true;
 		}
   }
 

@@ -39,7 +39,7 @@ public struct SpeedComparator : System.IComparable
 /// Takes precedence over all other within-range actors that do not match this units rules list.
 public class FastestInRange : TargetingAlgorithm
 {
-	protected List<SpeedComparator> tmp = new List<SpeedComparator>( 128 );
+	protected List<SpeedComparator> candidates = new List<SpeedComparator>( 128 );
 	protected List<RTSEntity> fallbacks = new List<RTSEntity>( 128 );
 	
 	/// An implementation of the virtual function found in TargetingAlgorithm.
@@ -51,8 +51,8 @@ public class FastestInRange : TargetingAlgorithm
 		// Locked targets that survive keep their slots; only the remaining slots are filled here.
 		if ( targets.Count < n )
 		{
-			// We’ll want to sort our targets based on the value in NavArray.
-			tmp.Clear();
+			// We’ll want to sort our targets based on their movement rate.
+			candidates.Clear();
 			fallbacks.Clear();
 			
 			int i = 0;
@@ -66,21 +66,21 @@ public class FastestInRange : TargetingAlgorithm
 				// Exclude candidates already acquired, null or dead.
 				if ( !( targets.Contains( unit ) ) && unit != null && unit.GetHealth() > 0 )
 				{
-					// Load it in & associate its nav score with it.
-					tmp.Add( new SpeedComparator( unit ) );
+					// Load it in for the speed sort.
+					candidates.Add( new SpeedComparator( unit ) );
 				}
 			}
 			
-			// Perform Sort, which invokes our compare stub implementation of the Comparator interface.
-			tmp.Sort();
+			// Perform Sort, which invokes our compare stub implementation of the IComparable interface.
+			candidates.Sort();
 			
 			i = 0;
 			RTSEntity target;
 			// Candidates that fail only the enchantment check wait in fallbacks, so enchanted
 			// units are picked only after all unenchanted ones.
-			while( i < tmp.Count && targets.Count < n )
+			while( i < candidates.Count && targets.Count < n )
 			{
-				target = tmp[i++].unit;
+				target = candidates[i++].unit;
 				if ( !targets.Contains( target ) )
 				{
 					// Add if it’s a yes, and put in fallback add-on queue otherwise.

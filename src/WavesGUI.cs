@@ -99,7 +99,7 @@ public class WavesGUI : GUIBehavior {
 			
 			GUILayout.BeginArea(layoutInfo.LayoutRect,Util.CustomStyle("wavewindow"));
 			// quick scrub of currentWave to see if we've updated it
-			int scrubN = currentWave;
+			int previousWave = currentWave;
 			// Reads CurrentWave without a null check; currentWave > 0 is taken to mean a wave is
 			// still active.
 			currentWave = Player.instance.CurrentWave.waveID;
@@ -109,7 +109,7 @@ public class WavesGUI : GUIBehavior {
 			int indent = (waveSet.Length<=wavesToDisplay) ? currentWave-waveSet[0].waveID : 0;
 			
 			int i;
-			if (currentWave!=scrubN) {
+			if (currentWave!=previousWave) {
 				for (i=0; i<wavesToDisplay; i++) {
 					if (i<waveSet.Length) waveData[i] = CreateContentForWave(waveSet[i]);
 				}
