@@ -66,8 +66,8 @@ public class AttributeManager : MonoBehaviour {
                 s_attributes.Initialize(
                     attr,
                     Properties.instance.Get(
-                        propertiesKey + "." + attrName.ToString(),
-                        Properties.instance.Get(attrName.ToString(), 0.0f)
+                        propertiesKey + "." + attrName,
+                        Properties.instance.Get(attrName, 0.0f)
                     )
                 );
             }

@@ -278,7 +278,7 @@ public interface Caster {
 }
 
 /**
- * \brief Callback type used by the preferences system in the debugging utility class
+ * \brief Callback type used by the preferences system in GameConfig
  */
 public delegate void PreferencesCallback (object val);
 
