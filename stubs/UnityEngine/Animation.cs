@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Animation, which keeps which clip plays and each state's settings; not Unity's code.
+// Stand-in for the Unity engine: Animation, which keeps each state's settings; not Unity's code.
 using System;
 using System.Collections.Generic;
 
@@ -17,10 +17,8 @@ namespace UnityEngine
     public class Animation : Behaviour
     {
         [NonSerialized] Dictionary<string, AnimationState> m_States = new Dictionary<string, AnimationState>();
-        readonly List<string> m_Queue = new List<string>();
 
         public WrapMode wrapMode { get; set; }
-        public string playing { get; private set; }
 
         public AnimationState this[string name]
         {
@@ -38,15 +36,10 @@ namespace UnityEngine
             }
         }
 
-        public void CrossFade(string animation, float fadeLength, PlayMode mode)
-        {
-            playing = animation;
-            m_Queue.Clear();
-        }
+        public void CrossFade(string animation, float fadeLength, PlayMode mode) { }
 
         public AnimationState CrossFadeQueued(string animation, float fadeLength)
         {
-            m_Queue.Add(animation);
             return this[animation];
         }
     }
